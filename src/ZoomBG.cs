@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class ZoomBG : MonoBehaviour {
+
+	Transform myTransform;
+    // Use this for initialization
+    void Start()
+    {
+		myTransform = transform;
+    }
+	
+	// Update is called once per frame
+	void Update () 
+	{
+				
+	}
+
+    void OnEnable()
+    {
+        Debug.LogWarning("ZOOM");
+    }
+
+    void OnDisable()
+    {
+        // Scale returns to 1 whenever the object is disabled.
+        myTransform.localScale = new Vector3(1f,1f,1f);
+        Debug.LogWarning("ZOOM FALSE");
+    }
+}
