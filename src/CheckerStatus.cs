@@ -17,8 +17,10 @@ public class CheckerStatus : MonoBehaviour {
 
 	/// <summary>
 	/// Depends on Start having cached sprite and coll; calling Reset before Start throws on null.
+	/// The layer goes back to Checker, so a reused checker is not seen as deleted.
 	/// </summary>
 	public void Reset () {
+		gameObject.layer = LayerMask.NameToLayer("Checker");
 		color = string.Empty;
 		from = null;
 		to = null;

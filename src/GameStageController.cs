@@ -31,6 +31,7 @@ public class GameStageController : MonoBehaviour
 	public List<string> colorsolution;
 
 	public StageListController stageList;
+	public StageListController stageList2;
 	public Transform Container;
 	public Transform buttontemplate;
 	public int idx;

@@ -15,7 +15,7 @@ public class MenuExitButtonController : MonoBehaviour {
 	/// button after one second.
 	/// </summary>
 	void OnClick(){
-		if(GameObjectHelper.Instance.gameState == GameState.EXIT_POPUP){
+		if(GameObjectHelper.Instance.gameState == GameState.CONFIRM_OPTION){
 			return;
 		}
 		collider.enabled = false;

@@ -23,8 +23,8 @@ public class Note : MonoBehaviour
     {
         while (true)
         {
-            // The total of 20 is fixed here and does not depend on how many stages were found.
-            lbl.text = stage.Count(x => x.isFinished == true).ToString() + " / 20";
+            // The total is the 40 stages of a set, as CreateStage and the win write it.
+            lbl.text = stage.Count(x => x.isFinished == true).ToString() + " / 40";
             yield return new WaitForSeconds(0.15f);
         }
     }

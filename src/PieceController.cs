@@ -1,4 +1,5 @@
 using UnityEngine;
+using StageControllerUpgrade = GameStageController;
 using System.Collections.Generic;
 using System.Linq;
 

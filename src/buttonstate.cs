@@ -1,4 +1,5 @@
 using UnityEngine;
+using StageControllerUpgrade = GameStageController;
 
 public class buttonstate : MonoBehaviour {
 
