@@ -70,6 +70,7 @@ public class UICamera : MonoBehaviour
 		if (mDragging)
 		{
 			Notify(over, "OnDrop", pressed);
+			Notify(over, "OnDragOut", pressed);
 			Notify(pressed, "OnDragEnd", null);
 		}
 		Notify(pressed, "OnPress", false);

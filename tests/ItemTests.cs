@@ -1,0 +1,103 @@
+using Xunit;
+
+/// <summary>The two hint items, dragged onto a piece, and their refusals.</summary>
+public class ItemTests
+{
+	static Session Stage51(int items)
+	{
+		Session s = Session.WithSets(2);
+		s.Data.colorSolution = s.Data.trackback = items;
+		s.ToSets().Run("click next", "wait 1.5");
+		return s.Enter(11);
+	}
+
+	static string Drop(string item, int piece) { return "press " + item + "|drag piece " + piece + "|release"; }
+	static string Use(Session s, string item, int piece) { return s.Run(Drop(item, piece).Split('|')); }
+
+	[Fact]
+	public void ColourSolutionRevealsAColourAndIsSpent()
+	{
+		using (Session s = Stage51(1))
+		{
+			s.Run("press piece 8", "drag piece 5", "release");
+			string printed = Use(s, "solution", 9);
+			Assert.Contains("GA: Item:Used:Solution:02:11 1", printed);
+			Assert.Equal(GameState.POWERUP, s.Helper.gameState);
+			Assert.Equal(0, s.Data.colorSolution);
+			s.Run("wait 1");
+			Assert.Equal(GameState.IN_GAME, s.Helper.gameState);
+			Assert.Equal(new[] { "9", "5", "4" }, s.Stage.solution.ToArray());
+			Assert.Contains("green", s.Stage.UsedColorHint);
+			Assert.True(s.Find("piece 4").GetComponent<GamePieceController>().isHint);
+			Assert.Equal("0", s.Helper.ColorSolutionText.text);
+		}
+	}
+
+	[Fact]
+	public void ColourSolutionRefusals()
+	{
+		using (Session s = Stage51(0))
+		{
+			// None left: the store opens.
+			Assert.Contains("notice: Not enough Item", Use(s, "solution", 9));
+			Assert.Equal(GameState.STORE, s.Helper.gameState);
+			s.Run("click store close");
+			s.Data.colorSolution = 3;
+			Use(s, "solution", 9);
+			s.Run("wait 1");
+			// A hinted piece takes no second hint; a junction takes the next colour, then none.
+			Use(s, "solution", 4);
+			Assert.Equal(2, s.Data.colorSolution);
+			Use(s, "solution", 5);
+			s.Run("wait 1");
+			Assert.Equal(1, s.Data.colorSolution);
+			Assert.Equal(GameState.SCOREBOARD, s.Helper.gameState);
+		}
+		using (Session s = new Session().ToSets())
+		{
+			// Outside a stage the item does not move.
+			s.Data.colorSolution = 1;
+			s.Run("press solution", "drag tile 2", "release");
+			Assert.Equal(1, s.Data.colorSolution);
+			Assert.Equal(GameState.SET_SELECTION, s.Helper.gameState);
+		}
+	}
+
+	[Fact]
+	public void TracebackTakesBackTheMovesOfAColour()
+	{
+		using (Session s = Stage51(1))
+		{
+			s.Run("press piece 8", "drag piece 5", "drag piece 6", "release", "press piece 9", "drag piece 5", "release");
+			Assert.Equal(3, s.Stage.currentStageMoves);
+			string printed = Use(s, "trackback", 6);
+			Assert.Contains("GA: Item:Used:Traceback:02:11 1", printed);
+			Assert.Contains("sound: TracebackSound", printed);
+			s.Run("wait 1");
+			Assert.Equal(new[] { "9", "5" }, s.Stage.solution.ToArray());
+			Assert.Equal(1, s.Stage.currentStageMoves);
+			Assert.Equal(0, s.Data.trackback);
+			Assert.Equal(GameState.IN_GAME, s.Helper.gameState);
+		}
+	}
+
+	[Fact]
+	public void TracebackRefusals()
+	{
+		using (Session s = Stage51(0))
+		{
+			s.Run("press piece 9", "drag piece 5", "release");
+			Assert.Contains("notice: Not enough Item", Use(s, "trackback", 9));
+			s.Run("click store close");
+			s.Data.trackback = 1;
+			Assert.Contains("can only be used on either blue, orange, or red piece", Use(s, "trackback", 5));
+			Assert.Contains("sound: ItemFailSound", Use(s, "trackback", 8));
+			Assert.Equal(1, s.Data.trackback);
+			s.Data.colorSolution = 1;
+			Use(s, "solution", 9);
+			s.Run("wait 1");
+			Assert.Contains("sound: ItemFailSound", Use(s, "trackback", 9));
+			Assert.Equal(1, s.Data.trackback);
+		}
+	}
+}
