@@ -121,8 +121,11 @@ public class Player
 		return true;
 	}
 
-	/// <summary>Finds a target by its short name, a piece number, a stage tile of the centred set, or its path.</summary>
-	public static GameObject Find(string path)
+	/// <summary>Finds an active target by its short name, a piece number, a stage tile of the centred set, or its path.</summary>
+	public static GameObject Find(string path) { return Find(path, false); }
+
+	/// <summary>With includeInactive, a full path ("UI Root/...") also finds an inactive object.</summary>
+	public static GameObject Find(string path, bool includeInactive)
 	{
 		GameObjectHelper helper = GameObjectHelper.Instance;
 		string key = path.ToLowerInvariant();
@@ -132,15 +135,22 @@ public class Player
 		else if (helper != null && key.StartsWith("tile ") && int.TryParse(key.Substring(5), out number) && number >= 1 && number <= 40)
 		{
 			Transform tile = helper.CurrentStageListContainer.transform.FindChild("UIWrap/" + (number - 1) / 20 + "/Widget/" + (number - 1));
-			return tile != null && tile.gameObject.activeInHierarchy ? tile.gameObject : null;
+			return tile != null && (includeInactive || tile.gameObject.activeInHierarchy) ? tile.gameObject : null;
 		}
 		else if (helper != null && (key == "next" || key == "prev" || key == "back" || key == "lock"))
 		{
 			Transform set = helper.ScrollViewCenterer.centeredObject.transform;
 			Transform t = set.FindChild(key == "next" ? "Nav/Next" : key == "prev" ? "Nav/Prev" : key == "back" ? "Back" : "Lock");
-			return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+			return t != null && (includeInactive || t.gameObject.activeInHierarchy) ? t.gameObject : null;
 		}
-		return GameObject.Find(path);
+		GameObject found = GameObject.Find(path);
+		int slash = path.IndexOf('/');
+		if (found == null && includeInactive && slash > 0 && GameObject.Find(path.Substring(0, slash)) != null)
+		{
+			Transform t = GameObject.Find(path.Substring(0, slash)).transform.Find(path.Substring(slash + 1));
+			if (t != null) found = t.gameObject;
+		}
+		return found;
 	}
 
 	/// <summary>Puts the touch on the target's screen point: whatever lies on top there takes it.</summary>
@@ -175,19 +185,21 @@ public class Player
 
 	void Show(string path)
 	{
-		GameObject go = Find(path);
+		GameObject go = Find(path, true);
 		if (go == null)
 		{
-			output.WriteLine("no active object: " + path);
+			output.WriteLine("no object: " + path);
 			return;
 		}
-		string line = Path(go) + ": active";
+		string line = Path(go) + (go.activeInHierarchy ? ": active" : ": inactive");
 		UILabel label = go.GetComponent<UILabel>();
 		UISprite sprite = go.GetComponent<UISprite>();
 		UIRect rect = go.GetComponent<UIRect>();
 		if (label != null) line += ", text \"" + label.text + "\"";
 		if (sprite != null) line += ", sprite " + sprite.spriteName;
+		UIPopupList popup = go.GetComponent<UIPopupList>();
 		if (rect != null) line += ", alpha " + rect.alpha.ToString("0.##", CultureInfo.InvariantCulture);
+		if (popup != null) line += ", value " + popup.value;
 		if (go.collider != null) line += go.collider.enabled ? ", touchable" : ", not touchable";
 		output.WriteLine(line);
 	}

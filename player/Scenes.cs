@@ -99,11 +99,13 @@ public static class Scenes
 
 	static AudioClip[] Clips(params string[] names) { return Array.ConvertAll(names, n => new AudioClip(n)); }
 
+	static StreamReader Data(string name) { return new StreamReader(typeof(GameStageController).Assembly.GetManifestResourceStream(name)); }
+
 	/// <summary>src/Stages.txt: one stage a line, "WIDTH HEIGHT CHALLENGE COLOR".</summary>
 	static void FillStages(StageListController list)
 	{
 		List<StageListController.StageDefinition> stages = new List<StageListController.StageDefinition>();
-		using (StreamReader reader = new StreamReader(typeof(GameStageController).Assembly.GetManifestResourceStream("Stages.txt")))
+		using (StreamReader reader = Data("Stages.txt"))
 		{
 			string line;
 			while ((line = reader.ReadLine()) != null)
@@ -311,9 +313,7 @@ public static class Scenes
 	{
 		GameObject sphere = Sprite("Sphere", ui, 0, 0, 300).gameObject;
 		Add<ZoomBG>(sphere);
-		TweenScale pulse = Scale(sphere, Vector3.one, new Vector3(1.05f, 1.05f, 1f), 2f);
-		pulse.style = UITweener.Style.PingPong;
-		pulse.enabled = true;
+		Scale(sphere, Vector3.zero, Vector3.one, 1f);
 		Scale(sphere, Vector3.one, new Vector3(4f, 4f, 1f), 1f);
 		helper.sphere = sphere;
 
@@ -381,10 +381,9 @@ public static class Scenes
 
 		Add<MusicButtonController>(Button("Music", c, 450, -850, 120, 120));
 		Add<Restart>(Button("Restart", c, 450, 900, 120, 120));
+		using (StreamReader reader = Data("Localization.txt")) Resources.Register("Localization", new TextAsset(reader.ReadToEnd()));
 		GameObject language = Button("Language", c, -400, 900, 300, 100);
-		UIPopupList popup = Add<UIPopupList>(language);
-		popup.items = new List<string> { "English", "French", "German", "Spanish" };
-		popup.value = Localization.language;
+		Add<UIPopupList>(language).items.Add("English");
 		Add<LanguageSelection>(language);
 
 		// Credits: two containers slide in; Back returns to the menu.

@@ -128,6 +128,9 @@ public class MenuTests
 	{
 		using (Session s = new Session())
 		{
+			UIPopupList list = s.Find("language").GetComponent<UIPopupList>();
+			Assert.Equal(new[] { "English", "French", "German", "Spanish" }, list.items.ToArray());
+			Assert.Equal("English", list.value);
 			s.Run("click start", "wait 1.5", "click language", "click UI Root/Container/Language/Drop-down List/French");
 			Assert.Equal("French", Localization.language);
 			Assert.Equal("French", PlayerPrefs.GetString("Language"));

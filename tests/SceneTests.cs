@@ -9,7 +9,7 @@ public class SceneTests
 	{
 		using (Session s = new Session())
 		{
-			foreach (int id in new[] { 5, 2, 7, 8 }) GameData.Instance.SendMessage("OnNotificationIdLoaded", id);
+			foreach (int id in new[] { 5, 2, 7, 8 }) GameData.Instance.gameObject.SendMessage("OnNotificationIdLoaded", id);
 			Assert.Contains("GA: Retention:First 1\nGA: Retention:Second 1\nGA: Retention:Third 1\nGA: Retention:Fourth 1", s.Output.Replace("\r", ""));
 		}
 	}

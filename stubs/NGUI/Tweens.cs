@@ -12,7 +12,6 @@ public class EventDelegate
 
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
-	public bool oneShot;
 	Callback mCallback;
 
 	public EventDelegate() { }
@@ -41,17 +40,13 @@ public class EventDelegate
 
 	public static void Execute(List<EventDelegate> list)
 	{
-		foreach (EventDelegate del in list.ToArray())
-		{
-			del.Execute();
-			if (del.oneShot) list.Remove(del);
-		}
+		foreach (EventDelegate del in list.ToArray()) del.Execute();
 	}
 }
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once, Loop }
 
 	public static UITweener current;
 	public Style style = Style.Once;
@@ -63,8 +58,6 @@ public abstract class UITweener : MonoBehaviour
 	[SerializeField] float mFactor;
 	bool mStarted;
 	float mStartTime;
-
-	public float tweenFactor { get { return mFactor; } }
 
 	void Update()
 	{
@@ -80,11 +73,6 @@ public abstract class UITweener : MonoBehaviour
 		{
 			if (mFactor > 1f) mFactor -= Mathf.FloorToInt(mFactor);
 			else if (mFactor < 0f) mFactor += 1f - Mathf.FloorToInt(mFactor + 1f);
-		}
-		else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
-		{
-			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-			mForward = !mForward;
 		}
 		if (style == Style.Once && (mFactor >= 1f || mFactor <= 0f))
 		{

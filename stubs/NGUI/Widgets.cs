@@ -10,8 +10,6 @@ public abstract class UIRect : MonoBehaviour
 	[Serializable]
 	public class AnchorPoint
 	{
-		public Transform target;
-		public float relative;
 		public int absolute;
 	}
 
@@ -103,14 +101,28 @@ public static class NGUITools
 	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
 }
 
-/// <summary>The language setting, kept in PlayerPrefs; no dictionary is loaded here, so no languages are known.</summary>
+/// <summary>
+/// The languages of the "Localization" text asset (a CSV whose first row is KEY and the languages)
+/// and the chosen one, kept in PlayerPrefs.
+/// </summary>
 public static class Localization
 {
-	public static string[] knownLanguages { get { return null; } }
+	public static string[] knownLanguages
+	{
+		get
+		{
+			TextAsset asset = Resources.Load("Localization") as TextAsset;
+			if (asset == null) return null;
+			string[] header = asset.text.Split('\n')[0].Trim().Split(',');
+			string[] languages = new string[header.Length - 1];
+			Array.Copy(header, 1, languages, 0, languages.Length);
+			return languages;
+		}
+	}
 
 	public static string language
 	{
-		get { return PlayerPrefs.GetString("Language", "English"); }
+		get { return PlayerPrefs.GetString("Language", knownLanguages != null ? knownLanguages[0] : ""); }
 		set { PlayerPrefs.SetString("Language", value); }
 	}
 }

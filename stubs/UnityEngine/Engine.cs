@@ -112,7 +112,6 @@ namespace UnityEngine
 			{
 				if (!routines.Contains(r)) continue;
 				if (r.frame > Time.frameCount || r.time > Time.m_Time + 1e-4) continue;
-				if (r.handle.m_Wait != null && !r.handle.m_Wait.m_Done) continue;
 				Advance(r);
 			}
 
@@ -256,7 +255,6 @@ namespace UnityEngine
 			object y = r.body.Current;
 			r.frame = Time.frameCount + 1;
 			r.time = y is WaitForSeconds ? Time.m_Time + ((WaitForSeconds)y).m_Seconds : 0;
-			r.handle.m_Wait = y as Coroutine;
 		}
 
 		static void Finish(Routine r)
@@ -415,7 +413,6 @@ namespace UnityEngine
 	public sealed class Coroutine
 	{
 		internal bool m_Done;
-		internal Coroutine m_Wait;
 	}
 
 	public sealed class WaitForSeconds

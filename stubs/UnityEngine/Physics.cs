@@ -49,8 +49,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public float distance;
-		public Vector3 point;
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public static class Physics
@@ -64,7 +62,7 @@ namespace UnityEngine
 				{
 					if (!box.enabled || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
 					float d = box.Intersect(origin, dir, distance);
-					if (d >= 0f) hits.Add(new RaycastHit { collider = box, distance = d, point = origin + dir * d });
+					if (d >= 0f) hits.Add(new RaycastHit { collider = box, distance = d });
 				}
 			return hits.OrderBy(x => x.distance).ToArray();
 		}

@@ -124,7 +124,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 10f;
 
 		public static Camera main
@@ -169,6 +168,12 @@ namespace UnityEngine
 		public void Play() { if (!mute && clip != null) Engine.Log("music: " + clip.name + (loop ? " (loop)" : "")); }
 	}
 
+	public class TextAsset : Object
+	{
+		public string text;
+		public TextAsset(string text) { this.text = text; }
+	}
+
 	public class Material : Object
 	{
 		public Color color = Color.white;
@@ -177,7 +182,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material material;
 		public int sortingOrder;
 	}
