@@ -618,8 +618,9 @@ public class GameObjectHelper : MonoBehaviour
 		Board.SetActive(true);
 		PlayStrips(false);
 
+		// A replay or retry builds the stage again whatever else the win brought.
 		int set = GameStageController.Instance.stageNumber / GameStageController.Instance.StagePerSets;
-		if (isCompletingGame)
+		if (isCompletingGame && !isRetrying)
 		{
 			// The game's end: back to the main menu, then the credits.
 			isCompletingGame = false;
@@ -627,15 +628,16 @@ public class GameObjectHelper : MonoBehaviour
 			CurrentBack.SendMessage("OnClick");
 			Invoke("ShowEnding", 1.1f);
 		}
-		else if (isQuitting || SpecialPass || set >= ScrollViewItem.Count || !GameData.Instance.data.UnlockedSet.Contains(set + 1))
+		else if (isQuitting || (SpecialPass && !isRetrying) || set >= ScrollViewItem.Count || !GameData.Instance.data.UnlockedSet.Contains(set + 1))
 		{
 			if (SpecialPass)
 			{
 				// The set just unlocked opens and is shown.
 				SpecialPass = false;
-				ScrollViewItem[set].FindChild("Lock").gameObject.SetActive(false);
-				ScrollViewItem[set].FindChild("Panel/Note").gameObject.SetActive(true);
-				ShowSet(set);
+				int unlocked = GameData.Instance.data.UnlockedSet[GameData.Instance.data.UnlockedSet.Count - 1] - 1;
+				ScrollViewItem[unlocked].FindChild("Lock").gameObject.SetActive(false);
+				ScrollViewItem[unlocked].FindChild("Panel/Note").gameObject.SetActive(true);
+				ShowSet(unlocked);
 			}
 			BackToList();
 		}

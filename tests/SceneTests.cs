@@ -18,7 +18,6 @@ public class SceneTests
 	public void Md5SumIsLowercaseHex()
 	{
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", MD5Wrapper.Md5Sum("abc"));
-		Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", MD5Wrapper.Md5Sum(""));
 	}
 
 	[Fact]

@@ -125,13 +125,38 @@ public class StageTests
 			s.Run("wait 4");
 			Assert.Contains(2, s.Data.UnlockedSet);
 			Assert.True(s.Helper.SpecialPass);
-			s.Run("click next stage", "wait 4");
+			// A replay first replays; the next stage then shows the new set.
+			s.Run("click replay", "wait 4");
+			Assert.Equal(GameState.IN_GAME, s.Helper.gameState);
+			s.Solve();
+			s.Run("wait 4", "click next stage", "wait 4");
 			Assert.Equal(GameState.SET_SELECTION, s.Helper.gameState);
 			Assert.Equal("Set2", s.Helper.CurrentPanel.transform.parent.name);
 			Assert.False(s.Helper.ScrollViewItem[1].FindChild("Lock").gameObject.activeSelf);
 			s.Enter(1);
 			Assert.Equal(40, s.Stage.stageNumber);
 			Assert.Equal(GameState.IN_GAME, s.Helper.gameState);
+		}
+	}
+
+	[Fact]
+	public void NextStageInALockedSetGoesBackToTheListAndInAnOpenSetIsBuiltThere()
+	{
+		using (Session s = new Session().ToSets().Enter(40))
+		{
+			s.Solve();
+			s.Run("wait 4", "click next stage", "wait 4");
+			Assert.Equal(GameState.SET_SELECTION, s.Helper.gameState);
+			Assert.Equal("Set1", s.Helper.CurrentPanel.transform.parent.name);
+		}
+		using (Session s = Session.WithSets(2).ToSets().Enter(40))
+		{
+			s.Solve();
+			s.Run("wait 4", "click next stage", "wait 4");
+			Assert.Equal(GameState.IN_GAME, s.Helper.gameState);
+			Assert.Equal(40, s.Stage.stageNumber);
+			Assert.Equal("Set2", s.Helper.CurrentPanel.transform.parent.name);
+			Assert.Equal("II - 1", s.Helper.StageLabel.text);
 		}
 	}
 

@@ -37,7 +37,7 @@ namespace UnityEngine
 		static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static string pendingLevel;
 		static bool loading;
-		static readonly Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 
 		/// <summary>Where Debug.Log, print and the stand-ins write.</summary>
 		public static TextWriter Output = Console.Out;
@@ -164,15 +164,16 @@ namespace UnityEngine
 
 		static MethodInfo[] Methods(Type type, string name)
 		{
-			string key = type.FullName + "::" + name;
+			Dictionary<string, MethodInfo[]> byName;
+			if (!methods.TryGetValue(type, out byName)) methods[type] = byName = new Dictionary<string, MethodInfo[]>();
 			MethodInfo[] found;
-			if (methods.TryGetValue(key, out found)) return found;
+			if (byName.TryGetValue(name, out found)) return found;
 			List<MethodInfo> list = new List<MethodInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (m.Name == name && m.GetParameters().Length <= 1 && !list.Any(x => x.GetBaseDefinition() == m.GetBaseDefinition())) list.Add(m);
 			found = list.ToArray();
-			methods[key] = found;
+			byName[name] = found;
 			return found;
 		}
 
