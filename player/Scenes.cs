@@ -158,7 +158,7 @@ public static class Scenes
 		stage.stageList = Add<StageListController>(new GameObject("StageList"));
 		stage.stageList2 = Add<StageListController>(new GameObject("StageList2"));
 		FillStages(stage.stageList);
-		FillStages(stage.stageList2);
+		stage.stageList2.stageDefinition = stage.stageList.stageDefinition;
 
 		AdsController ads = Add<AdsController>(new GameObject("AdsController"));
 		ads.GlobalAdUnitLimit = 4;
@@ -392,13 +392,16 @@ public static class Scenes
 		TweenPosition credit1 = Move(Label("CreditContainer1", credits.transform, -1200, 300, "Design and code").gameObject, new Vector3(-1200, 300, 0), new Vector3(0, 300, 0));
 		TweenPosition credit2 = Move(Label("CreditContainer2", credits.transform, 1200, -100, "Music and sound").gameObject, new Vector3(1200, -100, 0), new Vector3(0, -100, 0));
 		HideCredit hide = Add<HideCredit>(Button("Back", credits.transform, 0, -600));
-		foreach (object target in new object[] { show, hide })
-		{
-			ShowCredit s = target as ShowCredit;
-			HideCredit h = target as HideCredit;
-			if (s != null) { s.startShape = toMenu.startShape; s.startShapePosition = toMenu.startShapePosition; s.LongBG = longBG; s.PlayPos = playPos; s.StorePos = storePos; s.PlayAlpha = playAlpha; s.StoreAlpha = storeAlpha; s.CreditContainer1 = credit1; s.CreditContainer2 = credit2; }
-			if (h != null) { h.startShape = toMenu.startShape; h.startShapePosition = toMenu.startShapePosition; h.LongBG = longBG; h.PlayPos = playPos; h.StorePos = storePos; h.PlayAlpha = playAlpha; h.StoreAlpha = storeAlpha; h.CreditContainer1 = credit1; h.CreditContainer2 = credit2; h.CreditButton = creditAlpha; }
-		}
+		show.startShape = hide.startShape = toMenu.startShape;
+		show.startShapePosition = hide.startShapePosition = toMenu.startShapePosition;
+		show.LongBG = hide.LongBG = longBG;
+		show.PlayPos = hide.PlayPos = playPos;
+		show.StorePos = hide.StorePos = storePos;
+		show.PlayAlpha = hide.PlayAlpha = playAlpha;
+		show.StoreAlpha = hide.StoreAlpha = storeAlpha;
+		show.CreditContainer1 = hide.CreditContainer1 = credit1;
+		show.CreditContainer2 = hide.CreditContainer2 = credit2;
+		hide.CreditButton = creditAlpha;
 		credits.SetActive(false);
 	}
 

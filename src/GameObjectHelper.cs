@@ -585,17 +585,16 @@ public class GameObjectHelper : MonoBehaviour
 		foreach (Transform t in PiecePanel)
 		{
 			if (!t.gameObject.activeSelf) continue;
+			// An outline goes back to its pool the way its pulse's end sends it.
 			OutlineController outline = t.GetComponent<OutlineController>();
 			if (outline != null)
 			{
-				if (outline.owner != null) outline.owner.Outline = null;
-				t.name = outline.owner != null ? "Outline" : "Outline3";
-				SelvilinPoolManager.Despawn(t.gameObject);
+				outline.loop = false;
+				outline.check();
 			}
 			else if (t.GetComponent<OutlineController2>() != null)
 			{
-				t.name = "Outline2";
-				SelvilinPoolManager.Despawn(t.gameObject);
+				t.GetComponent<OutlineController2>().despawn();
 			}
 		}
 		foreach (Transform t in CheckerPanel)
