@@ -292,11 +292,13 @@ public static class Scenes
 		solution.MenuCollider = helper.MenuButton.collider as BoxCollider;
 		solution.Animate = true;
 		solution.speed = 0.2f;
+		solution.OneTimePass = true;
 		Trackback trackback = Add<Trackback>(Button("Trackback", items.transform, 300, -850, 200, 200));
 		trackback.container = items;
 		trackback.MenuCollider = solution.MenuCollider;
 		trackback.Animate = true;
 		trackback.speed = 0.2f;
+		trackback.OneTimePass = true;
 		helper.ColorSolutionText = Label("ColorSolutionCount", items.transform, -200, -780, "0");
 		helper.TrackbackText = Label("TrackbackCount", items.transform, 400, -780, "0");
 

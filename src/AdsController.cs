@@ -111,6 +111,27 @@ public class AdsController : MonoBehaviour {
         Invoke("ReloadCB", 5);
     }
 
+    // The plug-ins' events outlive the scene: a restart must not leave this controller answering.
+    void OnDestroy()
+    {
+        ADCAdManager.RemoveOnVideoStartedMethod(onVideoStarted);
+        ADCAdManager.RemoveOnAdAvailabilityChangeMethod(onAdAvailabilityChange);
+        ADCAdManager.RemoveOnV4VCResultMethod(CheckADCIncentive);
+        AdBuddizManager.didFailToShowAd -= DidFailToShowAd;
+        AdBuddizManager.didCacheAd -= DidCacheAd;
+        AdBuddizManager.didShowAd -= DidShowAd;
+        AdBuddizManager.didClick -= DidClick;
+        AdBuddizManager.didHideAd -= DidHideAd;
+        Chartboost.didDisplayInterstitial -= didDisplayInterstitial;
+        Chartboost.shouldDisplayInterstitial -= shouldDisplayInterstitial;
+        Chartboost.didClickInterstitial -= didClickInterstitial;
+        Chartboost.didDismissInterstitial -= didDismissInterstitial;
+        Chartboost.didCloseInterstitial -= didCloseInterstitial;
+        Vungle.onAdStartedEvent -= HandleonAdStartedEvent;
+        Vungle.onCachedAdAvailableEvent -= HandleonCachedAdAvailableEvent;
+        Vungle.onAdViewedEvent -= HandleonAdViewedEvent;
+    }
+
     IEnumerator InitVungle()
     {
         yield return null;

@@ -20,6 +20,11 @@ public class GADBannerController : MonoBehaviour {
 		UpdateAdHeight ();
 	}
 	
+	void OnDestroy ()
+	{
+		JaldaRix_AdManager.OnUpdateAdBanner -= UpdateAdHeight;
+	}
+
 	// Update is called once per frame
 	void Update () {
 	

@@ -86,9 +86,8 @@ public class GameData : MonoBehaviour {
 					instance.data = LitJson.JsonMapper.ToObject<GameDataModel>(dataJson);
 					GameObjectHelper.Instance.NoAdsOwned ();
 					GameObjectHelper.Instance.DoublerOwned ();
-					// Resets the login and ad dates to this launch after loading.
+					// Resets the login date to this launch after loading; the ad date is kept.
 					instance.data.lastLogin = DateTime.Now;
-					instance.data.lastAdDate = DateTime.Now;
 				}
 				finally
 				{

@@ -376,6 +376,7 @@ public class GameObjectHelper : MonoBehaviour
 		if (GameData.Instance.data.showAdvertisement == 0)
 		{
 			banner.RemoveAdBannerHeight();
+			JaldaRix_AdManager.HideBanner();
 			RemoveAdsOffer.SetActive(false);
 		}
 	}
@@ -579,6 +580,8 @@ public class GameObjectHelper : MonoBehaviour
 		foreach (GamePieceController piece in GameStageController.Instance.piecearray)
 		{
 			piece.Reset();
+			// Stage 1 hides its first pieces; a pooled piece comes out visible again.
+			piece.GetComponent<UISprite>().alpha = 1;
 			piece.name = "GamePieceTemplate";
 			SelvilinPoolManager.Despawn(piece.gameObject);
 		}

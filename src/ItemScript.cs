@@ -20,8 +20,9 @@ public class ItemScript : MonoBehaviour {
 			nav.from = panel.alpha;
 			nav.to = 0.0f;
 			nav.delay = 0;
-			nav.enabled = true;
+			nav.PlayForward();
 			nav.ResetToBeginning();
 		}
+		else nav.PlayReverse();
 	}
 }

@@ -8,6 +8,7 @@ public static class JaldaRix_AdManager
 	public static event System.Action OnUpdateAdBanner;
 
 	static Vector2 baseResolution;
+	static AndroidAdMobBanner banner;
 
 	/// <summary>
 	/// No banner is requested once ads are removed.
@@ -17,7 +18,19 @@ public static class JaldaRix_AdManager
 		if (GameData.Instance.data.showAdvertisement == 0)
 			return;
 		baseResolution = resolution;
-		AndroidAdMobController.instance.CreateAdBanner(anchor, size).OnLoadedAction += OnBannerLoaded;
+		banner = AndroidAdMobController.instance.CreateAdBanner(anchor, size);
+		banner.OnLoadedAction += OnBannerLoaded;
+	}
+
+	/// <summary>
+	/// Takes the requested banner off the screen once ads are removed.
+	/// </summary>
+	public static void HideBanner()
+	{
+		if (banner == null)
+			return;
+		banner.Hide();
+		banner = null;
 	}
 
 	static void OnBannerLoaded(AndroidAdMobBanner banner)

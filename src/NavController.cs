@@ -61,7 +61,7 @@ public class NavController : MonoBehaviour {
         nav.from = panel.alpha;
         nav.to = 0f;
         nav.delay = 0;
-        nav.enabled = true;
+        nav.PlayForward();
         nav.ResetToBeginning();
 
         Debug.LogWarning(dest);
@@ -80,5 +80,6 @@ public class NavController : MonoBehaviour {
     {
         GameObjectHelper.Instance.ScrollViewCenterer.springStrength = 12;
         GameObjectHelper.Instance.scrollView.enabled = true;
+        nav.PlayReverse();
     }
 }

@@ -21,6 +21,6 @@ public class PanelButtonController : MonoBehaviour {
 		else if(panel == Panel.Store2) GameObjectHelper.Instance.ShowStore2(show);
 		else if(panel == Panel.InsufficientPop) GameObjectHelper.Instance.ShowInsufficientPop(show);
 		else if(panel == Panel.NotifPop) GameObjectHelper.Instance.ShowNotifPop(show);
-		else if(GameObjectHelper.Instance.gameState == GameState.OPTION || !show) GameObjectHelper.Instance.ShowConfirmBox(show);
+		else GameObjectHelper.Instance.ShowConfirmBox(show);
 	}
 }

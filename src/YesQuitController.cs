@@ -20,6 +20,7 @@ public class YesQuitController : MonoBehaviour {
 		if(!GameObjectHelper.Instance.sound.mute)  GameObjectHelper.Instance.sound.PlayOneShot(GameObjectHelper.Instance.Etc);
 		GameObjectHelper.Instance.ShowConfirmBox(false);
 		GameObjectHelper.Instance.ShowOption(false);
+		GameObjectHelper.Instance.ShowOptionBox(false);
 		GameObjectHelper.Instance.ShowMenuButton(false);
 		GameObjectHelper.Instance.showStageLabel(false);
         GameObjectHelper.Instance.isQuitting = true;

@@ -65,18 +65,21 @@ public class AdsTests
 	[Fact]
 	public void BannerHeightLiftsTheBoardUntilAdsAreRemoved()
 	{
-		using (Session s = new Session())
+		Session s = new Session();
+		s.Run("wait 0.2");
+		Assert.Equal(150f * GameObjectHelper.BASE_HEIGHT / Screen.height, GameObjectHelper.AD_HEIGHT, 2);
+		foreach (UIRect panel in s.Helper.PiecePanels)
+			Assert.Equal((int)(GameObjectHelper.BASE_HEIGHT - GameObjectHelper.AD_HEIGHT), panel.bottomAnchor.absolute);
+		AndroidInAppPurchaseManager.instance.ApproveNextPurchase();
+		GameBilling.purchase("remove_ads");
+		Assert.Contains("ad: AdMob banner hidden", s.Run("wait 0.2"));
+		Assert.Equal(450f, GameObjectHelper.BASE_HEIGHT);
+		foreach (UIRect panel in s.Helper.PiecePanels)
+			Assert.Equal(42, panel.bottomAnchor.absolute);
+		using (Session again = s.Restart())
 		{
-			s.Run("wait 0.2");
-			Assert.Equal(150f * GameObjectHelper.BASE_HEIGHT / Screen.height, GameObjectHelper.AD_HEIGHT, 2);
-			foreach (UIRect panel in s.Helper.PiecePanels)
-				Assert.Equal((int)(GameObjectHelper.BASE_HEIGHT - GameObjectHelper.AD_HEIGHT), panel.bottomAnchor.absolute);
-			AndroidInAppPurchaseManager.instance.ApproveNextPurchase();
-			GameBilling.purchase("remove_ads");
-			s.Run("wait 0.2");
-			Assert.Equal(450f, GameObjectHelper.BASE_HEIGHT);
-			foreach (UIRect panel in s.Helper.PiecePanels)
-				Assert.Equal(42, panel.bottomAnchor.absolute);
+			again.Run("wait 1", "click start", "wait 1");
+			Assert.DoesNotContain("ad: AdMob banner", again.Output);
 		}
 	}
 

@@ -30,6 +30,11 @@ public class ItemTests
 			Assert.Contains("green", s.Stage.UsedColorHint);
 			Assert.True(s.Find("piece 4").GetComponent<GamePieceController>().isHint);
 			Assert.Equal("0", s.Helper.ColorSolutionText.text);
+			// The first use in a run opens the items' tutorial; its Close hides it.
+			Assert.True(s.Helper.TutorialPanel.activeSelf);
+			Assert.Contains("Solution", s.Helper.TutorialPanelText.GetComponent<UILabel>().text);
+			s.Run("click UI Root/HUD/Tutorial/Close");
+			Assert.False(s.Helper.TutorialPanel.activeSelf);
 		}
 	}
 
@@ -78,6 +83,12 @@ public class ItemTests
 			Assert.Equal(1, s.Stage.currentStageMoves);
 			Assert.Equal(0, s.Data.trackback);
 			Assert.Equal(GameState.IN_GAME, s.Helper.gameState);
+			Assert.True(s.Helper.TutorialPanel.activeSelf);
+			Assert.Contains("Traceback", s.Helper.TutorialPanelText.GetComponent<UILabel>().text);
+			// The end of the stage hides the tutorial.
+			s.Run("press piece 5", "drag piece 4", "release", "press piece 8", "drag piece 5", "drag piece 6", "release", "wait 1");
+			Assert.Equal(GameState.SCOREBOARD, s.Helper.gameState);
+			Assert.False(s.Helper.TutorialPanel.activeSelf);
 		}
 	}
 

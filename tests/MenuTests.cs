@@ -10,7 +10,7 @@ public class MenuTests
 	{
 		using (Session s = new Session())
 		{
-			Assert.Equal("Intro", Application.loadedLevelName);
+			Assert.Equal("Intro", Engine.LoadedLevel);
 			Assert.Equal(GameState.TITLE, s.Helper.gameState);
 			Assert.Equal(4, s.Output.Split('\n').Count(l => l.StartsWith("notification: #")));
 			Assert.Contains("GA: Retention:Manual 1", s.Output);
@@ -28,10 +28,16 @@ public class MenuTests
 		using (Session s = new Session())
 		{
 			GameObjectHelper before = s.Helper;
-			s.Run("click start", "wait 1.5", "click restart", "wait 0.5");
+			s.Run("click start", "wait 1.5");
+			int bannerReports = s.Output.Split('\n').Count(l => l.StartsWith("!!!!"));
+			string again = s.Run("click restart", "wait 0.5");
 			Assert.True(before == null);
 			Assert.Equal(GameState.TITLE, s.Helper.gameState);
-			Assert.Equal("Intro", Application.loadedLevelName);
+			Assert.Equal("Intro", Engine.LoadedLevel);
+			// The earlier scene's ad handlers are gone: a video pays once, the banner is reported as at first.
+			again += s.Run("click start", "wait 1.5", "click store", "wait 1", "click store video", "wait 1");
+			Assert.Equal(500m, s.Data.Balance);
+			Assert.Equal(bannerReports, again.Split('\n').Count(l => l.StartsWith("!!!!")));
 		}
 	}
 
@@ -85,14 +91,21 @@ public class MenuTests
 			Assert.Equal("Set2", s.Helper.CurrentPanel.transform.parent.name);
 			Assert.Equal(-1125f, view.localPosition.x, 0);
 			Assert.Equal(1125f * 0.2f, clouds.localPosition.x, 0);
+			// The arrows faded for the move come back once it has settled.
+			Assert.Equal(1f, s.Find("UI Root/SetSelection/ScrollView/Grid/Set1/Nav").GetComponent<UIPanel>().alpha);
 			s.Run("click prev", "wait 1.2", "click prev", "wait 1.5");
 			Assert.Equal("Set10", s.Helper.CurrentPanel.transform.parent.name);
 			Assert.Equal(-9 * 1125f, view.localPosition.x, 0);
 			Assert.NotNull(s.Find("back"));
 
-			// Pressing the set fades its arrows.
-			s.Run("press UI Root/SetSelection/ScrollView/Grid/Set10", "release", "wait 0.5");
-			Assert.Equal(0f, s.Helper.CurrentNav.GetComponent<UIPanel>().alpha);
+			// Pressing the set fades its arrows; lifting the press brings them back, every time.
+			for (int i = 0; i < 2; i++)
+			{
+				s.Run("press UI Root/SetSelection/ScrollView/Grid/Set10", "wait 0.5");
+				Assert.Equal(0f, s.Helper.CurrentNav.GetComponent<UIPanel>().alpha);
+				s.Run("release", "wait 0.5");
+				Assert.Equal(1f, s.Helper.CurrentNav.GetComponent<UIPanel>().alpha);
+			}
 		}
 	}
 

@@ -192,6 +192,8 @@ public class StageTests
 			Assert.False(s.Helper.ScorePanel.gameObject.activeSelf);
 			Assert.Equal(s.Stage.piecearray.Count, s.Helper.PiecePanel.GetComponentsInChildren<GamePieceController>().Length);
 			Assert.Equal(0, s.Helper.CheckerPanel.childCount);
+			// Stage 1 hid its first pieces; back from the pool they show again.
+			Assert.All(s.Stage.piecearray, p => Assert.Equal(1f, p.GetComponent<UISprite>().alpha));
 			s.Solve();
 			s.Run("wait 4", "click replay", "wait 4");
 			Assert.Equal(1, s.Stage.stageNumber);
@@ -228,6 +230,7 @@ public class StageTests
 			Assert.Equal(GameState.OPTION, s.Helper.gameState);
 			s.Run("click quit", "click yes", "wait 4");
 			Assert.Equal(GameState.SET_SELECTION, s.Helper.gameState);
+			Assert.False(s.Helper.OptionBox.activeSelf);
 			Assert.True(s.Find("tile 2").activeInHierarchy);
 			Assert.True(s.Find("back").collider.enabled);
 			Assert.Equal(Vector3.zero, s.Helper.PiecePanel.localScale);

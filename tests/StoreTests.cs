@@ -134,26 +134,31 @@ public class StoreTests
 	[Fact]
 	public void FreeCoinsForAVideoWithADailyLimit()
 	{
-		using (Session s = InMenu())
-		{
-			s.Run("click store", "wait 1");
-			string printed = s.Run("click store video", "wait 1");
-			Assert.Contains("ad: Vungle rewarded video", printed);
-			Assert.Contains("GA: Ads:Success:Vungle:Store 1", printed);
-			Assert.Equal(500m, s.Data.Balance);
-			Assert.Equal(GameState.PopUp, s.Helper.gameState);
-			Assert.Equal(1, s.Data.AdsLimit);
-			s.Run("click watch again", "wait 1", "click notice close");
-			Assert.Equal(1000m, s.Data.Balance);
-			Assert.Equal(GameState.STORE, s.Helper.gameState);
+		Session s = InMenu();
+		s.Run("click store", "wait 1");
+		string printed = s.Run("click store video", "wait 1");
+		Assert.Contains("ad: Vungle rewarded video", printed);
+		Assert.Contains("GA: Ads:Success:Vungle:Store 1", printed);
+		Assert.Equal(500m, s.Data.Balance);
+		Assert.Equal(GameState.PopUp, s.Helper.gameState);
+		Assert.Equal(1, s.Data.AdsLimit);
+		s.Run("click watch again", "wait 1", "click notice close");
+		Assert.Equal(1000m, s.Data.Balance);
+		Assert.Equal(GameState.STORE, s.Helper.gameState);
 
-			s.Data.AdsLimit = s.Helper.DailyAdsLimit;
-			Assert.Contains("notice: You have reached maximum limit of daily free gifts", s.Run("click store video", "wait 1"));
-			Assert.Equal(1000m, s.Data.Balance);
-			// A new day counts again.
-			s.Data.lastAdDate = DateTime.Now.AddDays(-1);
-			Assert.True(s.Helper.AdPolicy());
-			Assert.Equal(0, s.Data.AdsLimit);
+		s.Data.AdsLimit = s.Helper.DailyAdsLimit;
+		Assert.Contains("notice: You have reached maximum limit of daily free gifts", s.Run("click store video", "wait 1"));
+		Assert.Equal(1000m, s.Data.Balance);
+		// The limit holds on a new start the same day; a start on a later day counts again.
+		string[] toStoreVideo = { "wait 1", "click start", "wait 1.5", "click store", "wait 1", "click store video", "wait 1" };
+		Session today = s.Restart();
+		Assert.Contains("notice: You have reached maximum limit of daily free gifts", today.Run(toStoreVideo));
+		today.Data.lastAdDate = DateTime.Now.AddDays(-1);
+		using (Session later = today.Restart())
+		{
+			later.Run(toStoreVideo);
+			Assert.Equal(1500m, later.Data.Balance);
+			Assert.Equal(1, later.Data.AdsLimit);
 		}
 	}
 }

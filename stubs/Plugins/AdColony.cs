@@ -40,6 +40,21 @@ public static class ADCAdManager
 		v4vcResult += method;
 	}
 
+	public static void RemoveOnVideoStartedMethod(Action method)
+	{
+		videoStarted -= method;
+	}
+
+	public static void RemoveOnAdAvailabilityChangeMethod(Action<bool, string> method)
+	{
+		availabilityChanged -= method;
+	}
+
+	public static void RemoveOnV4VCResultMethod(Action<bool, string, int> method)
+	{
+		v4vcResult -= method;
+	}
+
 	public static bool IsVideoAvailableByZoneKey(string key)
 	{
 		return Array.IndexOf(zoneKeys, key) >= 0;

@@ -201,7 +201,6 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection>
 public class GoogleCloudResult
 {
 	public string stateDataString;
-	public int stateKey;
 }
 
 public class GoogleCloudManager : SA_Singleton<GoogleCloudManager>
@@ -209,7 +208,6 @@ public class GoogleCloudManager : SA_Singleton<GoogleCloudManager>
 	public void loadState(int key)
 	{
 		GoogleCloudResult result = new GoogleCloudResult();
-		result.stateKey = key;
 		result.stateDataString = PlayerPrefs.GetString("cloud_state_" + key, "");
 		DispatchLater("state_loaded", result);
 	}
@@ -218,7 +216,6 @@ public class GoogleCloudManager : SA_Singleton<GoogleCloudManager>
 	{
 		PlayerPrefs.SetString("cloud_state_" + key, data);
 		GoogleCloudResult result = new GoogleCloudResult();
-		result.stateKey = key;
 		result.stateDataString = data;
 		DispatchLater("state_updated", result);
 	}

@@ -5,8 +5,6 @@ using UnityEngine;
 public class GooglePurchaseTemplate
 {
 	public string SKU;
-	public string orderId;
-	public GooglePurchaseState state;
 }
 
 public class BillingResult
@@ -20,8 +18,6 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 {
 	// The instance whose next purchase a test approved; lost on a reset or a new instance.
 	static AndroidInAppPurchaseManager approved;
-
-	int orders;
 
 	static AndroidInAppPurchaseManager()
 	{
@@ -62,18 +58,13 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		result.purchase.SKU = sku;
 		if (paid)
 		{
-			orders++;
 			result.isSuccess = true;
 			result.message = "Payment completed.";
-			result.purchase.orderId = "order-" + orders;
-			result.purchase.state = GooglePurchaseState.PURCHASED;
 		}
 		else
 		{
 			result.isSuccess = false;
 			result.message = "Payment was not completed.";
-			result.purchase.orderId = "";
-			result.purchase.state = GooglePurchaseState.CANCELED;
 		}
 		PluginFrames.Later(delegate
 		{
@@ -92,8 +83,6 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		result.message = "Consumed.";
 		result.purchase = new GooglePurchaseTemplate();
 		result.purchase.SKU = sku;
-		result.purchase.orderId = "";
-		result.purchase.state = GooglePurchaseState.PURCHASED;
 		DispatchLater("on_product_consumed", result);
 	}
 }

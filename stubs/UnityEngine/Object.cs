@@ -218,7 +218,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value) { return Engine.StartRoutine(this, methodName, value); }
 		public void StopCoroutine(string methodName) { Engine.StopRoutines(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopRoutines(this, null); }
 	}
 
 	public class Transform : Component, IEnumerable

@@ -44,7 +44,6 @@ namespace UnityEngine
 	{
 		/// <summary>Loads a scene the host registered, at the end of the frame.</summary>
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
-		public static string loadedLevelName { get { return Engine.LoadedLevel; } }
 	}
 
 	public static class Debug
