@@ -367,9 +367,9 @@ public static class Scenes
 		toMenu.CreditAlpha = creditAlpha;
 
 		ParallaxMovement rise = Add<ParallaxMovement>(Make("Rise", c, 0, -1000, 9));
-		rise.Object = new Transform[] { name.transform, Sprite("Layer1", rise.transform).transform, Sprite("Layer2", rise.transform).transform };
-		rise.speed = new float[] { 0, 1, 2 };
-		rise.YTo = 400;
+		rise.Object = new Transform[] { Sprite("Layer1", rise.transform).transform, Sprite("Layer2", rise.transform).transform };
+		rise.speed = new float[] { 1, 2 };
+		rise.YTo = 200;
 		rise.delay = 0.5f;
 
 		GameObject cloud = Sprite("Cloud", c, -600, 800, 9).gameObject;

@@ -651,7 +651,7 @@ public class GamePieceController : MonoBehaviour {
                 // The obstacle outline is shown only when the finger is more than 2 world units
                 // away and the hit line is not the previous piece's own segment of this colour, so
                 // the line just walked back over is not flagged.
-                if (Vector3.Distance(GameObjectHelper.Instance.CurrentChecker.position, GameObjectHelper.Instance.cam.ScreenToWorldPoint(UICamera.lastTouchPosition)) > 2f && !prevPiece(GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerStatus>().color).checker.Contains(curresult.collider.transform))
+                if (Vector3.Distance(GameObjectHelper.Instance.CurrentChecker.position, GameObjectHelper.Instance.cam.ScreenToWorldPoint(UICamera.lastTouchPosition)) > 2f && (prevPiece(GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerStatus>().color) == null || !prevPiece(GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerStatus>().color).checker.Contains(curresult.collider.transform)))
                 {
                     if (GameObjectHelper.Instance.OutlineObstacle == null)
                     {
@@ -760,8 +760,8 @@ public class GamePieceController : MonoBehaviour {
                 return;
             }
 
-            int x = (int)(this.transform.position.x - GameObjectHelper.Instance.CurrentPiece.position.x) * 100;
-            int y = (int)(this.transform.position.y - GameObjectHelper.Instance.CurrentPiece.position.y) * 100;
+            int x = (int)((this.transform.position.x - GameObjectHelper.Instance.CurrentPiece.position.x) * 100);
+            int y = (int)((this.transform.position.y - GameObjectHelper.Instance.CurrentPiece.position.y) * 100);
             float angle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
 
             GameObjectHelper.Instance.CurrentChecker.transform.rotation = Quaternion.Euler(0f, 0f, angle);

@@ -455,8 +455,8 @@ public class GameStageController : MonoBehaviour
 		// still counts as within the limit.
 		float times = (float)Mathf.FloorToInt(Instance.currentStageTimes) / (float)Instance.stageTime;
 		
-		GA.API.Design.NewEvent("Moves:" + ((int)currentset + 1).ToString("D2") + ":" + ((int)Instance.stageNumber % 40 + 1).ToString("D2"), (float)Instance.currentStageMoves / (float)Instance.stageMoves);
-		GA.API.Design.NewEvent("Time:" + ((int)currentset + 1).ToString("D2") + ":" + ((int)Instance.stageNumber % 40 + 1).ToString("D2"), (float)Instance.currentStageTimes / (float)Instance.stageTime);
+		GA.API.Design.NewEvent("Moves:" + ((int)currentset + 1).ToString("D2") + ":" + ((int)Instance.stageNumber % Instance.StagePerSets + 1).ToString("D2"), (float)Instance.currentStageMoves / (float)Instance.stageMoves);
+		GA.API.Design.NewEvent("Time:" + ((int)currentset + 1).ToString("D2") + ":" + ((int)Instance.stageNumber % Instance.StagePerSets + 1).ToString("D2"), (float)Instance.currentStageTimes / (float)Instance.stageTime);
 		
 		// Scores are 4, 6 or 7 for one, two or three stars; ClearedStage values of 4 or more mean
 		// the stage is cleared.

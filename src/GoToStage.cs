@@ -50,7 +50,7 @@ public class GoToStage : MonoBehaviour {
 
     public void OnClick()
     {
-        if (GameObjectHelper.Instance.gameState == GameState.TITLE)
+        if (GameObjectHelper.Instance.gameState == GameState.TITLE || GameObjectHelper.Instance.gameState == GameState.NONE)
         {
             return;
         }
@@ -62,6 +62,10 @@ public class GoToStage : MonoBehaviour {
 
         GameObjectHelper.Instance.BulletAlpha.delay = 0;
 
+        // Keep the entry's own tween path, since it is overwritten below for the launch slide
+        // and put back in ex.
+        from = mypos.from;
+        to = mypos.to;
         if (!GameObjectHelper.Instance.isFirstRun)
         {
             if (!GameObjectHelper.Instance.sound.mute)
@@ -71,10 +75,6 @@ public class GoToStage : MonoBehaviour {
             GameObjectHelper.Instance.ShowStoreTop(false);
             GameObjectHelper.Instance.ShowBullet(false);
             
-            // Keep the entry's own tween path, since it is overwritten below for the launch slide
-            // and put back in ex.
-            from = mypos.from;
-            to = mypos.to;
             for (int i = 0; i < alpha.Count; i++)
             {
                 if (alpha[i] != myalpha)
@@ -205,7 +205,7 @@ public class GoToStage : MonoBehaviour {
 
     private IEnumerator ex()
     {
-        // Cleared before the wait, so a click during the next 1.5 s already takes the normal path.
+        // Cleared before the wait, so the next launch takes the normal path.
         GameObjectHelper.Instance.isFirstRun = false;
         // 2nd step
 

@@ -87,7 +87,7 @@ public class ItemColorSolution : UIDragDropItem {
 					GameData.Instance.Save();
 					// Example: with stageNumber 45 and StagePerSets 40 the event is
 					// "Item:Used:Solution:02:06".
-					GA.API.Design.NewEvent( "Item:Used:Solution:" + (Mathf.FloorToInt(GameStageController.Instance.stageNumber/GameStageController.Instance.StagePerSets)+1).ToString("D2") + ":" + ((GameStageController.Instance.stageNumber%40)+1).ToString("D2"), 1.0f);
+					GA.API.Design.NewEvent( "Item:Used:Solution:" + (Mathf.FloorToInt(GameStageController.Instance.stageNumber/GameStageController.Instance.StagePerSets)+1).ToString("D2") + ":" + ((GameStageController.Instance.stageNumber%GameStageController.Instance.StagePerSets)+1).ToString("D2"), 1.0f);
 					GameObjectHelper.Instance.UpdateItemText();
 					if(OneTimePass){
 						OneTimePass = false;
@@ -173,8 +173,8 @@ public class ItemColorSolution : UIDragDropItem {
 							// this one.
 							if(last != null){
 								last.to = GameStageController.Instance.CachedGamePiece[num].transform;
-								int doublex = (int)(GameStageController.Instance.CachedGamePiece[num].transform.position.x - last.transform.position.x) *100;
-								int doubley = (int)(GameStageController.Instance.CachedGamePiece[num].transform.position.y - last.transform.position.y) *100;
+								int doublex = (int)((GameStageController.Instance.CachedGamePiece[num].transform.position.x - last.transform.position.x) *100);
+								int doubley = (int)((GameStageController.Instance.CachedGamePiece[num].transform.position.y - last.transform.position.y) *100);
 								float angle = Mathf.Atan2(doubley, doublex) * (180 / Mathf.PI);
 								last.transform.rotation = Quaternion.Euler (0f, 0f, angle);
 								
@@ -229,14 +229,14 @@ public class ItemColorSolution : UIDragDropItem {
 		piece[0].isFinished = true;
 		for(int i = 0; i < chk.Count; i++){
 			float t = 0.0f;
-			while (t < speed + xFactor)
+			while (t < 1)
 			{
 				float newA = Mathf.Lerp(0, (float)chksize[i], t);
 				chk[i].width = Mathf.CeilToInt(newA);
 				// Past 80% the segment snaps full. xFactor drops 0.025 per segment down to 0, so
 				// later segments grow faster.
 				if((float)chk[i].width/(float)chksize[i] > 0.8f){
-					t = speed + xFactor;
+					t = 1;
 					
 				}
 				yield return null;

@@ -25,11 +25,10 @@ public class ParallaxMovement : MonoBehaviour
     IEnumerator ParallaxStart()
     {
         yield return new WaitForSeconds(delay);
-        // Object[0] is only tested, never moved, so the loop ends only if something else lifts it.
         while (Object[0].transform.localPosition.y < YTo)
         {
-            // Starts at 1, so speed[0] is unused; speed needs at least as many entries as Object.
-            for (int i = 1; i < Object.Length; ++i)
+            // speed needs at least as many entries as Object.
+            for (int i = 0; i < Object.Length; ++i)
             {
                 Object[i].transform.localPosition = new Vector3(Object[i].transform.localPosition.x, Object[i].transform.localPosition.y + speed[i], Object[i].transform.localPosition.z);
             }

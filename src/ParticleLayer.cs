@@ -6,7 +6,8 @@ public class ParticleLayer : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Draws the particles behind default-order renderers; LayerName is not read here.
+        // Draws the particles on the LayerName sorting layer, behind default-order renderers.
+        particleSystem.renderer.sortingLayerName = LayerName;
         particleSystem.renderer.sortingOrder = -1;
     }
 

@@ -186,8 +186,8 @@ public class PieceController : MonoBehaviour
                 StageControllerUpgrade.Instance.solution.RemoveAt(StageControllerUpgrade.Instance.solution.Count - 1);
                 StageControllerUpgrade.Instance.colorsolution.RemoveAt(StageControllerUpgrade.Instance.colorsolution.Count - 1);
                 StageControllerUpgrade.Instance.colorindex--;
-                // Once the path is empty the starting piece also gives up its colour.
-                if (StageControllerUpgrade.Instance.solution.Count == 0)
+                // Once it has no link left the starting piece also gives up its colour.
+                if (GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().current == 0)
                 {
                     GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor.RemoveAt(GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor.Count - 1);
                 }
@@ -197,9 +197,7 @@ public class PieceController : MonoBehaviour
             string[] distinct = StageControllerUpgrade.Instance.colorsolution.Distinct().ToArray();
             for (int i = 1; i < StageControllerUpgrade.Instance.colorsolution.Count-1; i++)
             {
-                // Pieces are looked up by their index as the object name, so pieces must be named
-                // "1", "2" and so on.
-                GameObject.Find(i.ToString()).GetComponent<PieceController>().isPioneer = false;
+                GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().isPioneer = false;
             }
             for (int i = 0; i < distinct.Length; i++)
             {
@@ -273,10 +271,8 @@ public class PieceController : MonoBehaviour
             {
                 GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().to = transform;
 
-                // The cast applies before the *100, so offsets below one world unit are truncated
-                // to 0.
-                int x = (int)(transform.position.x - GameObjectHelper.Instance.CurrentPiece.position.x) * 100;
-                int y = (int)(transform.position.y - GameObjectHelper.Instance.CurrentPiece.position.y) * 100;
+                int x = (int)((transform.position.x - GameObjectHelper.Instance.CurrentPiece.position.x) * 100);
+                int y = (int)((transform.position.y - GameObjectHelper.Instance.CurrentPiece.position.y) * 100);
                 float angle = (Mathf.Atan2(y, x) * Mathf.Rad2Deg);
                 GameObjectHelper.Instance.CurrentChecker.transform.rotation = Quaternion.Euler(0, 0, angle);
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width =
@@ -312,7 +308,7 @@ public class PieceController : MonoBehaviour
                 StageControllerUpgrade.Instance.solution.Add(gameObject.name);
                 StageControllerUpgrade.Instance.colorsolution.Add(currentcolor[currentcolor.Count - 1]);
             }
-            else if (StageControllerUpgrade.Instance.solution[StageControllerUpgrade.Instance.solution.Count - 2] == gameObject.name)
+            else if (StageControllerUpgrade.Instance.solution.Count > 1 && StageControllerUpgrade.Instance.solution[StageControllerUpgrade.Instance.solution.Count - 2] == gameObject.name)
             {
                 GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().order++;
                 GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().current--;

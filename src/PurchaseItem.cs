@@ -51,9 +51,8 @@ public class PurchaseItem : MonoBehaviour
         {
             if (GameData.Instance.data.Balance >= 5000)
             {
-                // Event path is set:stage; the stage part uses a fixed 40 while the set part uses
-                // StagePerSets.
-                GA.API.Design.NewEvent("Item:Purchased:Solution:" + (Mathf.FloorToInt((GameStageController.Instance.stageNumber / GameStageController.Instance.StagePerSets)) + 1).ToString("D2") + ":" + ((GameStageController.Instance.stageNumber % 40) + 1).ToString("D2"), 1f);
+                // Event path is set:stage, both parts by StagePerSets.
+                GA.API.Design.NewEvent("Item:Purchased:Solution:" + (Mathf.FloorToInt((GameStageController.Instance.stageNumber / GameStageController.Instance.StagePerSets)) + 1).ToString("D2") + ":" + ((GameStageController.Instance.stageNumber % GameStageController.Instance.StagePerSets) + 1).ToString("D2"), 1f);
                 if (!GameObjectHelper.Instance.sound.mute)
                     GameObjectHelper.Instance.sound.PlayOneShot(GameObjectHelper.Instance.PurchaseSound);
                 GameData.Instance.data.colorSolution++;
@@ -74,7 +73,7 @@ public class PurchaseItem : MonoBehaviour
         {
             if (GameData.Instance.data.Balance >= 1000)
             {
-                GA.API.Design.NewEvent("Item:Purchased:Traceback:" + (Mathf.FloorToInt((GameStageController.Instance.stageNumber / GameStageController.Instance.StagePerSets)) + 1).ToString("D2") + ":" + ((GameStageController.Instance.stageNumber % 40) + 1).ToString("D2"), 1f);
+                GA.API.Design.NewEvent("Item:Purchased:Traceback:" + (Mathf.FloorToInt((GameStageController.Instance.stageNumber / GameStageController.Instance.StagePerSets)) + 1).ToString("D2") + ":" + ((GameStageController.Instance.stageNumber % GameStageController.Instance.StagePerSets) + 1).ToString("D2"), 1f);
                 if (!GameObjectHelper.Instance.sound.mute)
                     GameObjectHelper.Instance.sound.PlayOneShot(GameObjectHelper.Instance.PurchaseSound);
                 GameData.Instance.data.trackback++;

@@ -144,7 +144,7 @@ public class Trackback : UIDragDropItem {
 
                 // Event key is set number, then stage within the set, two digits each: stageNumber
                 // 45 with StagePerSets 40 gives "02:06".
-                GA.API.Design.NewEvent("Item:Used:Traceback:" + (Mathf.FloorToInt(GameStageController.Instance.stageNumber/GameStageController.Instance.StagePerSets) + 1).ToString("D2") + ":" + ((GameStageController.Instance.stageNumber%40) + 1).ToString("D2"), 1);
+                GA.API.Design.NewEvent("Item:Used:Traceback:" + (Mathf.FloorToInt(GameStageController.Instance.stageNumber/GameStageController.Instance.StagePerSets) + 1).ToString("D2") + ":" + ((GameStageController.Instance.stageNumber%GameStageController.Instance.StagePerSets) + 1).ToString("D2"), 1);
 
 
                 GameObjectHelper.Instance.UpdateItemText();
@@ -243,7 +243,7 @@ public class Trackback : UIDragDropItem {
 			float t = 0.0f;
 			// t runs from 0 to 1 over speed+Factor seconds. With speed 2, the first shrink takes
 			// 2.1 s, the next 2.075 s, and after four shrinks Factor stays at 0.
-			while (t < (speed + Factor)) {
+			while (t < 1) {
 				// Animate in this block
 				float newA = Mathf.Lerp ((float)chksize[i], 0, t);
 				chk[i].width = Mathf.CeilToInt(newA);

@@ -4,7 +4,7 @@ public class ZoomBG : MonoBehaviour {
 
 	Transform myTransform;
     // Use this for initialization
-    void Start()
+    void Awake()
     {
 		myTransform = transform;
     }

@@ -24,6 +24,9 @@ public class ItemTests
 			Assert.Contains("GA: Item:Used:Solution:02:11 1", printed);
 			Assert.Equal(GameState.POWERUP, s.Helper.gameState);
 			Assert.Equal(0, s.Data.colorSolution);
+			// Each line grows to 80% over speed + 0.1 s or less, then snaps full.
+			s.Run("wait 0.4");
+			Assert.Equal(GameState.POWERUP, s.Helper.gameState);
 			s.Run("wait 1");
 			Assert.Equal(GameState.IN_GAME, s.Helper.gameState);
 			Assert.Equal(new[] { "9", "5", "4" }, s.Stage.solution.ToArray());
@@ -78,6 +81,9 @@ public class ItemTests
 			string printed = Use(s, "trackback", 6);
 			Assert.Contains("GA: Item:Used:Traceback:02:11 1", printed);
 			Assert.Contains("sound: TracebackSound", printed);
+			// Each line shrinks over speed + 0.1 s or less; the items' speed is 0.2 s here.
+			s.Run("wait 0.4");
+			Assert.Equal(GameState.POWERUP, s.Helper.gameState);
 			s.Run("wait 1");
 			Assert.Equal(new[] { "9", "5" }, s.Stage.solution.ToArray());
 			Assert.Equal(1, s.Stage.currentStageMoves);

@@ -33,6 +33,8 @@ public class SceneTests
 			Assert.True(cloud.localPosition.x > -600 && cloud.localPosition.x < 0);
 			s.Run("wait 7");
 			Assert.True(cloud.localPosition.x > 0);
+			// The layers stop once the first has risen to its mark.
+			Assert.Equal(400f, layer.localPosition.y);
 			// The sphere zooms away behind the set selection and comes back at its size.
 			s.Run("click start", "wait 1.5", "click play", "wait 1.5");
 			Assert.False(s.Helper.sphere.activeSelf);

@@ -43,6 +43,23 @@ public class StageTests
 	}
 
 	[Fact]
+	public void TheLaunchedTileIsLeftAtItsSlotAndLaunchesOnce()
+	{
+		// On a first run, and on a later one with a second tap during the launch.
+		foreach (bool firstRun in new[] { true, false })
+			using (Session s = (firstRun ? new Session() : Session.WithSets()).ToSets())
+			{
+				Transform tile = Tile(s, 2);
+				Vector3 slot = tile.GetComponent<TweenPosition>().to;
+				string printed = s.Run("click tile 2", "wait 0.3", "click tile 2", "wait 3");
+				Assert.Equal(slot, tile.localPosition);
+				Assert.Equal(slot, tile.GetComponent<TweenPosition>().to);
+				Assert.True(printed.Split("sound: StageSound").Length <= 2);
+				Assert.Equal(GameState.IN_GAME, s.Helper.gameState);
+			}
+	}
+
+	[Fact]
 	public void TimeAndMoveLimitsFollowTheBoard()
 	{
 		using (Session s = Session.WithSets(2).ToSets().Enter(1))

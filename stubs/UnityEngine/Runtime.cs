@@ -183,6 +183,7 @@ namespace UnityEngine
 	{
 		public Material material;
 		public int sortingOrder;
+		public string sortingLayerName;
 	}
 
 	public class ParticleSystem : Component { }
