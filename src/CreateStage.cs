@@ -27,7 +27,7 @@ public class CreateStage : MonoBehaviour
     void Start()
     {
         // Screens taller than 1.66:1 get 30 extra units between rows.
-        if ((float)Screen.height / (float)Screen.width > 1.66f)
+        if (Screen.height / (float)Screen.width > 1.66f)
             dist = new Vector2(dist.x, dist.y + 30.0f);
 
         GameObject a;
@@ -98,7 +98,7 @@ public class CreateStage : MonoBehaviour
                     a.GetComponent<TweenPosition>().to = tilePosition;
                     a.GetComponent<TweenPosition>().delay = 0.0f;
                     // Fade delay depends only on x, so both pages fade in together, tile by tile.
-                    a.GetComponent<TweenAlpha>().delay = (float)(x) * delayEachPiece;
+                    a.GetComponent<TweenAlpha>().delay = x * delayEachPiece;
                     a.GetComponent<GoToStage>().stagenumber = (i * 2 + y) * 20 + x;
                     // Every tile in the set shares this list, which only holds all 40 tweens once
                     // the page loops finish.

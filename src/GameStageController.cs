@@ -246,7 +246,7 @@ public class GameStageController : MonoBehaviour
 							childparent = Line.transform;
 							childparent.localScale = new Vector3(1f,1f,1f);
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
-							childparent.GetChild(0).GetComponent<UISprite>().width = (int)(dist);
+							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
 						// Links are only drawn forward, to the right, below and the two lower
 						// diagonals, so each pair of neighbours gets a single line.
@@ -256,7 +256,7 @@ public class GameStageController : MonoBehaviour
 							childparent = Line.transform;
 							childparent.localScale = new Vector3(1f,1f,1f);
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
-							childparent.GetChild(0).GetComponent<UISprite>().width = (int)(dist);
+							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
 						if (stage.Contains((count+stageSize.x+1).ToString()))
 						{
@@ -280,7 +280,7 @@ public class GameStageController : MonoBehaviour
 							childparent = Line.transform;
 							childparent.localScale = new Vector3(1f,1f,1f);
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
-							childparent.GetChild(0).GetComponent<UISprite>().width = (int)(dist);
+							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
 						// The width check stops a single-column board from drawing a diagonal onto
 						// the cell directly below.
@@ -302,7 +302,7 @@ public class GameStageController : MonoBehaviour
 							childparent = Line.transform;
 							childparent.localScale = new Vector3(1f,1f,1f);
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
-							childparent.GetChild(0).GetComponent<UISprite>().width = (int)(dist);
+							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
 						if (stage.Contains((count+stageSize.x).ToString())){
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -90)));
@@ -310,7 +310,7 @@ public class GameStageController : MonoBehaviour
 							childparent = Line.transform;
 							childparent.localScale = new Vector3(1f,1f,1f);
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
-							childparent.GetChild(0).GetComponent<UISprite>().width = (int)(dist);
+							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
 						if (stage.Contains((count+stageSize.x-1).ToString())) {
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -135)));
@@ -450,13 +450,13 @@ public class GameStageController : MonoBehaviour
 		
 		GameObjectHelper.Instance.ScorePanel.UpdateText();
 		
-		float moves = (float)Instance.currentStageMoves / (float)Instance.stageMoves;
+		float moves = Instance.currentStageMoves / (float)Instance.stageMoves;
 		// Elapsed time is floored before comparing, so 10.9 seconds against a 10 second limit
 		// still counts as within the limit.
-		float times = (float)Mathf.FloorToInt(Instance.currentStageTimes) / (float)Instance.stageTime;
+		float times = Mathf.FloorToInt(Instance.currentStageTimes) / Instance.stageTime;
 		
-		GA.API.Design.NewEvent("Moves:" + ((int)currentset + 1).ToString("D2") + ":" + ((int)Instance.stageNumber % Instance.StagePerSets + 1).ToString("D2"), (float)Instance.currentStageMoves / (float)Instance.stageMoves);
-		GA.API.Design.NewEvent("Time:" + ((int)currentset + 1).ToString("D2") + ":" + ((int)Instance.stageNumber % Instance.StagePerSets + 1).ToString("D2"), (float)Instance.currentStageTimes / (float)Instance.stageTime);
+		GA.API.Design.NewEvent("Moves:" + (currentset + 1).ToString("D2") + ":" + (Instance.stageNumber % Instance.StagePerSets + 1).ToString("D2"), Instance.currentStageMoves / (float)Instance.stageMoves);
+		GA.API.Design.NewEvent("Time:" + (currentset + 1).ToString("D2") + ":" + (Instance.stageNumber % Instance.StagePerSets + 1).ToString("D2"), Instance.currentStageTimes / Instance.stageTime);
 		
 		// Scores are 4, 6 or 7 for one, two or three stars; ClearedStage values of 4 or more mean
 		// the stage is cleared.

@@ -312,9 +312,9 @@ public class GoToStage : MonoBehaviour {
 
                 // Taller screens get less padding: above 1.7 gives 1.2, above 1.65 gives 1.4,
                 // otherwise 2.5.
-                if (((float)Screen.height / (float)Screen.width) > 1.7)
+                if ((Screen.height / (float)Screen.width) > 1.7)
                     compareratio = 1.2f;
-                else if (((float)Screen.height / (float)Screen.width) > 1.65)
+                else if ((Screen.height / (float)Screen.width) > 1.65)
                     compareratio = 1.4f;
                 else
                     compareratio = 2.5f;

@@ -231,11 +231,11 @@ public class ItemColorSolution : UIDragDropItem {
 			float t = 0.0f;
 			while (t < 1)
 			{
-				float newA = Mathf.Lerp(0, (float)chksize[i], t);
+				float newA = Mathf.Lerp(0, chksize[i], t);
 				chk[i].width = Mathf.CeilToInt(newA);
 				// Past 80% the segment snaps full. xFactor drops 0.025 per segment down to 0, so
 				// later segments grow faster.
-				if((float)chk[i].width/(float)chksize[i] > 0.8f){
+				if(chk[i].width / (float)chksize[i] > 0.8f){
 					t = 1;
 					
 				}

@@ -47,10 +47,10 @@ public class ScoreBoardAnimation : MonoBehaviour {
 	{
 		// A ratio of 1 or less passes and stays grey; above 1 turns red. This is float division,
 		// so a zero limit gives infinity or NaN instead of an exception, and both fail.
-		float moves = ((float)GameStageController.Instance.currentStageMoves / (float)GameStageController.Instance.stageMoves);
+		float moves = (GameStageController.Instance.currentStageMoves / (float)GameStageController.Instance.stageMoves);
 		// Time is floored to whole seconds first: 30.9 s against a 30 s limit gives 30/30 and
 		// passes.
-		float times = (Mathf.FloorToInt(GameStageController.Instance.currentStageTimes) / (float)GameStageController.Instance.stageTime);
+		float times = (Mathf.FloorToInt(GameStageController.Instance.currentStageTimes) / GameStageController.Instance.stageTime);
 		bool movepass = false;
 		bool timepass = false;
 		
@@ -336,8 +336,8 @@ public class ScoreBoardAnimation : MonoBehaviour {
 	IEnumerator small()
 	{	
 		float wait = 1.7f;
-		float moves = ((float)GameStageController.Instance.currentStageMoves / (float)GameStageController.Instance.stageMoves);
-		float times = (Mathf.FloorToInt(GameStageController.Instance.currentStageTimes) / (float)GameStageController.Instance.stageTime);
+		float moves = (GameStageController.Instance.currentStageMoves / (float)GameStageController.Instance.stageMoves);
+		float times = (Mathf.FloorToInt(GameStageController.Instance.currentStageTimes) / GameStageController.Instance.stageTime);
 	
 		if(times <= 1)
 		{

@@ -164,7 +164,7 @@ public class Trackback : UIDragDropItem {
 					// solution holds 1-based piece numbers; ind is the 0-based index into
 					// CachedGamePiece.
 					var ind = Convert.ToInt32(GameStageController.Instance.solution[i])-1;
-					if((string)GameStageController.Instance.colorsolution[i] == ret && GameStageController.Instance.CachedGamePiece[ind].currentcolor.Contains(ret)){
+					if(GameStageController.Instance.colorsolution[i] == ret && GameStageController.Instance.CachedGamePiece[ind].currentcolor.Contains(ret)){
 						GameStageController.Instance.solution[i] = "deleted";
 						GameStageController.Instance.colorsolution[i] = "deleted";
 						GameStageController.Instance.CachedGamePiece[ind].currentcolor.Remove(ret);
