@@ -1,5 +1,4 @@
 using UnityEngine;
-using StageControllerUpgrade = GameStageController;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -103,12 +102,12 @@ public class PieceController : MonoBehaviour
             // its last colour.
             if (currentcolor.Count == 0)
             {
-                StageControllerUpgrade.Instance.colorindex++;
-                currentcolor.Add(StageControllerUpgrade.Instance.colorList[StageControllerUpgrade.Instance.colorindex]);
+                GameStageController.Instance.colorindex++;
+                currentcolor.Add(GameStageController.Instance.colorList[GameStageController.Instance.colorindex]);
             }
             else
             {
-                StageControllerUpgrade.Instance.colorindex = StageControllerUpgrade.Instance.colorList.IndexOf(currentcolor[currentcolor.Count - 1]);
+                GameStageController.Instance.colorindex = GameStageController.Instance.colorList.IndexOf(currentcolor[currentcolor.Count - 1]);
             }
         }
 
@@ -133,14 +132,14 @@ public class PieceController : MonoBehaviour
             order--;
             from = transform;
             current++;
-            StageControllerUpgrade.Instance.solution.Add(gameObject.name);
-            StageControllerUpgrade.Instance.colorsolution.Add(currentcolor[currentcolor.Count-1]);
+            GameStageController.Instance.solution.Add(gameObject.name);
+            GameStageController.Instance.colorsolution.Add(currentcolor[currentcolor.Count-1]);
         }
         else if (pressed && current > 0)
         {
             // Pressing a piece already on the path cuts everything after its last appearance.
-            int ind = StageControllerUpgrade.Instance.solution.LastIndexOf(gameObject.name);
-            for (int i = ind; i <= StageControllerUpgrade.Instance.solution.Count - 1; i++)
+            int ind = GameStageController.Instance.solution.LastIndexOf(gameObject.name);
+            for (int i = ind; i <= GameStageController.Instance.solution.Count - 1; i++)
             {
                 // Later pieces lose their newest link, colour and checker; the pressed piece only
                 // loses its outgoing line.
@@ -148,25 +147,25 @@ public class PieceController : MonoBehaviour
                 {
                     // Each checker is collapsed to zero width and size instead of being destroyed,
                     // so it can be reused.
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<UISprite>().width = 0;
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<BoxCollider>().size = new Vector3(0, 0, 0);
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().current--;
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().order++;
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().from = null;
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().to = null;
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().currentcolor.RemoveAt(GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().currentcolor.Count - 1);
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<UISprite>().width = 0;
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<BoxCollider>().size = new Vector3(0, 0, 0);
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current--;
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().order++;
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().from = null;
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().to = null;
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().currentcolor.RemoveAt(GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().currentcolor.Count - 1);
                 }
                 else if (i == ind)
                 {
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<UISprite>().width = 0;
-                    GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().to = null;
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<UISprite>().width = 0;
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().to = null;
                 }
             }
             // Keeps both lists aligned, up to and including the pressed piece.
-            StageControllerUpgrade.Instance.solution.RemoveRange(ind + 1, StageControllerUpgrade.Instance.solution.Count - ind - 1);
-            StageControllerUpgrade.Instance.colorsolution.RemoveRange(ind+1, StageControllerUpgrade.Instance.colorsolution.Count - ind - 1);
-            GameObjectHelper.Instance.CurrentPiece = GameObject.Find(StageControllerUpgrade.Instance.solution[ind]).transform;
+            GameStageController.Instance.solution.RemoveRange(ind + 1, GameStageController.Instance.solution.Count - ind - 1);
+            GameStageController.Instance.colorsolution.RemoveRange(ind+1, GameStageController.Instance.colorsolution.Count - ind - 1);
+            GameObjectHelper.Instance.CurrentPiece = GameObject.Find(GameStageController.Instance.solution[ind]).transform;
             // Drawing resumes from this piece's newest checker.
             GameObjectHelper.Instance.CurrentChecker = GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().checker[GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().current - 1];
         }
@@ -179,13 +178,13 @@ public class PieceController : MonoBehaviour
             GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerController>().collide = false;
             // A path of one piece, or a release on the same piece with no new link, is undone
             // entirely.
-            if (StageControllerUpgrade.Instance.colorsolution.Where(x => x == GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor[GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor.Count - 1]).Count() == 1 || (transform == GameObjectHelper.Instance.CurrentPiece && current == ct))
+            if (GameStageController.Instance.colorsolution.Where(x => x == GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor[GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor.Count - 1]).Count() == 1 || (transform == GameObjectHelper.Instance.CurrentPiece && current == ct))
             {
                 GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().current--;
                 GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().order++;
-                StageControllerUpgrade.Instance.solution.RemoveAt(StageControllerUpgrade.Instance.solution.Count - 1);
-                StageControllerUpgrade.Instance.colorsolution.RemoveAt(StageControllerUpgrade.Instance.colorsolution.Count - 1);
-                StageControllerUpgrade.Instance.colorindex--;
+                GameStageController.Instance.solution.RemoveAt(GameStageController.Instance.solution.Count - 1);
+                GameStageController.Instance.colorsolution.RemoveAt(GameStageController.Instance.colorsolution.Count - 1);
+                GameStageController.Instance.colorindex--;
                 // Once it has no link left the starting piece also gives up its colour.
                 if (GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().current == 0)
                 {
@@ -194,17 +193,17 @@ public class PieceController : MonoBehaviour
             }
 
             // The first and last piece of every colour run are marked as path ends (pioneers).
-            string[] distinct = StageControllerUpgrade.Instance.colorsolution.Distinct().ToArray();
-            for (int i = 1; i < StageControllerUpgrade.Instance.colorsolution.Count-1; i++)
+            string[] distinct = GameStageController.Instance.colorsolution.Distinct().ToArray();
+            for (int i = 1; i < GameStageController.Instance.colorsolution.Count-1; i++)
             {
-                GameObject.Find(StageControllerUpgrade.Instance.solution[i]).GetComponent<PieceController>().isPioneer = false;
+                GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().isPioneer = false;
             }
             for (int i = 0; i < distinct.Length; i++)
             {
                 // Index lookup works because each colour's entries in colorsolution are
                 // contiguous.
-                string first = StageControllerUpgrade.Instance.solution[StageControllerUpgrade.Instance.colorsolution.IndexOf(distinct[i])];
-                string second = StageControllerUpgrade.Instance.solution[StageControllerUpgrade.Instance.colorsolution.LastIndexOf(distinct[i])];
+                string first = GameStageController.Instance.solution[GameStageController.Instance.colorsolution.IndexOf(distinct[i])];
+                string second = GameStageController.Instance.solution[GameStageController.Instance.colorsolution.LastIndexOf(distinct[i])];
                 GameObject.Find(first).GetComponent<PieceController>().isPioneer = true;
                 GameObject.Find(second).GetComponent<PieceController>().isPioneer = true;
             }
@@ -301,21 +300,21 @@ public class PieceController : MonoBehaviour
 
                 GameObjectHelper.Instance.CurrentPiece = transform;
                 // The reached piece takes on the current colour.
-                GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor.Add(StageControllerUpgrade.Instance.colorList[StageControllerUpgrade.Instance.colorindex]);
+                GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor.Add(GameStageController.Instance.colorList[GameStageController.Instance.colorindex]);
                 order--;
                 from = transform;
                 current++;
-                StageControllerUpgrade.Instance.solution.Add(gameObject.name);
-                StageControllerUpgrade.Instance.colorsolution.Add(currentcolor[currentcolor.Count - 1]);
+                GameStageController.Instance.solution.Add(gameObject.name);
+                GameStageController.Instance.colorsolution.Add(currentcolor[currentcolor.Count - 1]);
             }
-            else if (StageControllerUpgrade.Instance.solution.Count > 1 && StageControllerUpgrade.Instance.solution[StageControllerUpgrade.Instance.solution.Count - 2] == gameObject.name)
+            else if (GameStageController.Instance.solution.Count > 1 && GameStageController.Instance.solution[GameStageController.Instance.solution.Count - 2] == gameObject.name)
             {
                 GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().order++;
                 GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().current--;
                 GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor.RemoveAt(GameObjectHelper.Instance.CurrentPiece.GetComponent<PieceController>().currentcolor.Count - 1);
                 GameObjectHelper.Instance.CurrentPiece = transform;
-                StageControllerUpgrade.Instance.solution.RemoveAt(StageControllerUpgrade.Instance.solution.Count - 1);
-                StageControllerUpgrade.Instance.colorsolution.RemoveAt(StageControllerUpgrade.Instance.colorsolution.Count - 1);
+                GameStageController.Instance.solution.RemoveAt(GameStageController.Instance.solution.Count - 1);
+                GameStageController.Instance.colorsolution.RemoveAt(GameStageController.Instance.colorsolution.Count - 1);
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = 0;
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(0, 0, 0);
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using StageControllerUpgrade = GameStageController;
 
 public class buttonstate : MonoBehaviour {
 
@@ -13,7 +12,7 @@ public class buttonstate : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // Checked every frame: green when the stage has a size, white when its size is zero.
-        if (StageControllerUpgrade.Instance.stageList.stageDefinition[idx].stageSize == Vector2.zero)
+        if (GameStageController.Instance.stageList.stageDefinition[idx].stageSize == Vector2.zero)
 		{
             GetComponent<UISprite>().color = Color.white;
             GetComponent<UIButton>().defaultColor = Color.white;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using StageControllerUpgrade = GameStageController;
 
 public class buttonstate1 : MonoBehaviour {
 
@@ -13,7 +12,7 @@ public class buttonstate1 : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // Same as buttonstate, but reads stageList2.
-        if (StageControllerUpgrade.Instance.stageList2.stageDefinition[idx].stageSize == Vector2.zero)
+        if (GameStageController.Instance.stageList2.stageDefinition[idx].stageSize == Vector2.zero)
 		{
             GetComponent<UISprite>().color = Color.white;
             GetComponent<UIButton>().defaultColor = Color.white;
