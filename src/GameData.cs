@@ -18,13 +18,12 @@ public class GameData : MonoBehaviour {
 			instance=this;
 			
 			AndroidNotificationManager.instance.CancelAllLocalNotifications();
-			int date;
 			// Reminders fire 1, 5, 12 and 30 days after this launch; the earlier cancel keeps each
 			// start from stacking duplicates.
-			date=AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact", "A puzzle a day keep mind fresh", 24*3600);
-			date=AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact", "A puzzle a day keep mind fresh", 5*24*3600);
-			date=AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact", "A puzzle a day keep mind fresh", 12*24*3600);
-			date=AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact", "A puzzle a day keep mind fresh", 30*24*3600);
+			AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact", "A puzzle a day keep mind fresh", 24*3600);
+			AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact", "A puzzle a day keep mind fresh", 5*24*3600);
+			AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact", "A puzzle a day keep mind fresh", 12*24*3600);
+			AndroidNotificationManager.instance.ScheduleLocalNotification("Fun Fact", "A puzzle a day keep mind fresh", 30*24*3600);
 			AndroidNotificationManager.instance.OnNotificationIdLoaded += OnNotificationIdLoaded;
 			AndroidNotificationManager.instance.LocadAppLaunchNotificationId ();
 			

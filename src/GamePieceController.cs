@@ -287,18 +287,18 @@ public class GamePieceController : MonoBehaviour {
                         string cache = filtered[i];
                         if (i < filtered.Count - 1)
                         {
-                            List<Transform> GPcs = GameObject.Find(cache).GetComponent<GamePieceController>().checker.Where(x => x.GetComponent<CheckerStatus>().to != null).ToList();
+                            List<Transform> linkedCheckers = GameObject.Find(cache).GetComponent<GamePieceController>().checker.Where(x => x.GetComponent<CheckerStatus>().to != null).ToList();
                             // A checker is looked up by its from/to names, not by its own name. It
                             // is renamed "Deleted" only after all these edits, because the
                             // following line finds it by that name.
-                            GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
-                            GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                            GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
-                            GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
-                            GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().color = string.Empty;
-                            GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).name = "Deleted";
-                            GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).gameObject.layer = LayerMask.NameToLayer("Deleted");
-                            GameObject tmp = GPcs.Find(x => x.name == "Deleted").gameObject;
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().color = string.Empty;
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).name = "Deleted";
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).gameObject.layer = LayerMask.NameToLayer("Deleted");
+                            GameObject tmp = linkedCheckers.Find(x => x.name == "Deleted").gameObject;
                             tmp.GetComponent<CheckerStatus>().Reset();
                             // The name is set back before despawning, so a pooled checker is
                             // reused with its plain name and not seen as deleted.
@@ -480,15 +480,15 @@ public class GamePieceController : MonoBehaviour {
             {
                 if (i < filtered.Count - 1)
                 {
-                    List<Transform> GPcs = cache.checker.Where(x => x.GetComponent<CheckerStatus>().to != null).ToList();
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().color = string.Empty;
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).name = "Deleted";
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).gameObject.layer = LayerMask.NameToLayer("Deleted");
-                    GameObject tmp = GPcs.Find(x => x.name == "Deleted").gameObject;
+                    List<Transform> linkedCheckers = cache.checker.Where(x => x.GetComponent<CheckerStatus>().to != null).ToList();
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().color = string.Empty;
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).name = "Deleted";
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).gameObject.layer = LayerMask.NameToLayer("Deleted");
+                    GameObject tmp = linkedCheckers.Find(x => x.name == "Deleted").gameObject;
                     tmp.GetComponent<CheckerStatus>().Reset();
                     tmp.name = "Checker";
                     SelvilinPoolManager.Despawn(tmp);
@@ -517,12 +517,12 @@ public class GamePieceController : MonoBehaviour {
             {
                 if (i < filtered.Count - 1)
                 {
-                    List<Transform> GPcs = cache.checker.Where(x => x.GetComponent<CheckerStatus>().to != null).ToList();
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
-                    GPcs.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().to = null;
+                    List<Transform> linkedCheckers = cache.checker.Where(x => x.GetComponent<CheckerStatus>().to != null).ToList();
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().to = null;
                 }
             }
         }
@@ -613,7 +613,7 @@ public class GamePieceController : MonoBehaviour {
         int w = (int)Mathf.Sqrt(Mathf.Pow(x, 2) + Mathf.Pow(y, 2));
         // The collider starts at the checker's pivot and runs along its local x. Its centre is at
         // w / 2, and it is 100 units shorter than the drag.
-        GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(w - 100, (GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().height - 0), 10f);
+        GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(w - 100, GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().height, 10f);
         GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(w / 2, 0f, 0f);
         GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().enabled = true;
 
@@ -622,7 +622,7 @@ public class GamePieceController : MonoBehaviour {
         // sees pieces and other checkers. The next line drops the checker being drawn, so it never
         // blocks itself.
         RaycastHit[] hits = Physics.RaycastAll(GameObjectHelper.Instance.CurrentChecker.position, direction, 3.5f * GameObjectHelper.Instance.Mult, (1 << LayerMask.NameToLayer("Piece")) | (1 << LayerMask.NameToLayer("Checker")));
-        hits = hits.Where(xxx => GameObjectHelper.Instance.CurrentChecker != xxx.collider.transform).ToArray();
+        hits = hits.Where(hit => GameObjectHelper.Instance.CurrentChecker != hit.collider.transform).ToArray();
 
 
         GameObjectHelper.Instance.rayhit = new GameObject[hits.Length];
@@ -699,7 +699,7 @@ public class GamePieceController : MonoBehaviour {
                 // When crossing another line, the drawn line is capped at half a grid step minus
                 // 24. With dist 330 that is 165 - 24 = 141 when axis-aligned and about 233 - 24 =
                 // 209 on a diagonal.
-                GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = (int)Mathf.Min((w / GameObjectHelper.Instance.Mult), (((dist / 2f) * (((Mathf.Round(GameObjectHelper.Instance.CurrentChecker.transform.rotation.eulerAngles.z) / 45) % 2 == 0) ? 1 : Mathf.Sqrt(2)) - 0))) - 24;
+                GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = (int)Mathf.Min((w / GameObjectHelper.Instance.Mult), (((dist / 2f) * (((Mathf.Round(GameObjectHelper.Instance.CurrentChecker.transform.rotation.eulerAngles.z) / 45) % 2 == 0) ? 1 : Mathf.Sqrt(2))))) - 24;
                 // The line that blocks the drag is tinted red.
                 curresult.collider.transform.GetComponent<UISprite>().color = Color.red;
             }
@@ -769,7 +769,7 @@ public class GamePieceController : MonoBehaviour {
             // Any other line crossing the straight path from the current piece to this one, within
             // 2.4 * Mult, blocks the step.
             RaycastHit[] hits = Physics.RaycastAll(GameObjectHelper.Instance.CurrentPiece.position, direction, 2.4f * GameObjectHelper.Instance.Mult, (1 << LayerMask.NameToLayer("Checker")));
-            hits = hits.Where(xxx => GameObjectHelper.Instance.CurrentChecker != xxx.collider.transform).ToArray();
+            hits = hits.Where(hit => GameObjectHelper.Instance.CurrentChecker != hit.collider.transform).ToArray();
             GameObjectHelper.Instance.rayhit = new GameObject[hits.Length];
 
             // The step is taken only if this piece still has room (current and order both below
@@ -785,7 +785,7 @@ public class GamePieceController : MonoBehaviour {
                     // The finished segment spans one full step minus 24. With dist 330 that is 306
                     // straight, or 466 - 24 = 442 on a diagonal. Its collider is 200 shorter than
                     // the sprite, so it does not touch the pieces at either end.
-                    GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = (int)((dist - 0) * (((int)((Mathf.Round(GameObjectHelper.Instance.CurrentChecker.transform.rotation.eulerAngles.z) / 45)) % 2 == 0) ? 1f : Mathf.Sqrt(2))) - 24;
+                    GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = (int)(dist * (((int)((Mathf.Round(GameObjectHelper.Instance.CurrentChecker.transform.rotation.eulerAngles.z) / 45)) % 2 == 0) ? 1f : Mathf.Sqrt(2))) - 24;
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width - 200, (GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().height), 10f);
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width / 2, 0f, 0f);
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().enabled = true;
@@ -869,8 +869,8 @@ public class GamePieceController : MonoBehaviour {
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().enabled = false;
 
-                    List<Transform> GPcs = checker.Where(v => v.GetComponent<CheckerStatus>().to != null).ToList();
-                    GameObjectHelper.Instance.CurrentChecker = GPcs.FindLast(v => v.GetComponent<CheckerStatus>().to.name == curp && v.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor);
+                    List<Transform> linkedCheckers = checker.Where(v => v.GetComponent<CheckerStatus>().to != null).ToList();
+                    GameObjectHelper.Instance.CurrentChecker = linkedCheckers.FindLast(v => v.GetComponent<CheckerStatus>().to.name == curp && v.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor);
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = 0;
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);

@@ -217,7 +217,7 @@ public class GameStageController : MonoBehaviour
 					
 					GamePieceController x = Piece.transform.GetComponent<GamePieceController>();
 					CachedGamePiece.Add(x);
-					x.isPioneer = instance.pioneer.Contains(Piece.name)?true:false;
+					x.isPioneer = instance.pioneer.Contains(Piece.name);
 					
 					// A number appearing once takes the colour at its position; a number shared by
 					// several entries is a junction and is forced to rainbow.
@@ -225,7 +225,7 @@ public class GameStageController : MonoBehaviour
 					{
 						int colorIndex = Array.IndexOf(stage, count.ToString());
 						x.targetcolor = color[colorIndex];
-					} else x.GetComponent<GamePieceController>().targetcolor = "rainbow";
+					} else x.targetcolor = "rainbow";
 					x.num = stage.Count(y => float.Parse(y) == count);
 					// order counts up towards 10 as the piece is used; a piece is done when order
 					// reaches 10, which is why max is 10.
@@ -367,12 +367,12 @@ public class GameStageController : MonoBehaviour
 								&& piecearray [j].targetcolor == "rainbow") continue;
 							Pioneers++;
 							if (piecearray[j].Outline == null) {
-								GameObject gg = SelvilinPoolManager.Spawn (GameObjectHelper.Instance.OutlineTemplate.gameObject, Vector3.zero, Quaternion.identity);
-								gg.transform.parent = GameObjectHelper.Instance.PiecePanel;
-								gg.transform.localScale = new Vector3 (1, 1, 1);
-								gg.transform.position = piecearray [j].transform.position;
+								GameObject outline = SelvilinPoolManager.Spawn (GameObjectHelper.Instance.OutlineTemplate.gameObject, Vector3.zero, Quaternion.identity);
+								outline.transform.parent = GameObjectHelper.Instance.PiecePanel;
+								outline.transform.localScale = new Vector3 (1, 1, 1);
+								outline.transform.position = piecearray [j].transform.position;
 								
-								piecearray [j].Outline = gg;
+								piecearray [j].Outline = outline;
 
 								piecearray [j].Outline.GetComponent<OutlineController> ().activate (true);
 							}
@@ -471,11 +471,10 @@ public class GameStageController : MonoBehaviour
 		}
 		
 		
-		// aaa is the best score already recorded for this stage; below 4 means this is its first
-		// clear.
-		int aaa = GameData.Instance.data.ClearedStage[Instance.stageNumber];
+		// The best score already recorded for this stage; below 4 means this is its first clear.
+		int bestScore = GameData.Instance.data.ClearedStage[Instance.stageNumber];
 		
-		if (aaa < 4)
+		if (bestScore < 4)
 		{
 			if(point == 4)
 			{
@@ -495,8 +494,8 @@ public class GameStageController : MonoBehaviour
 				GameObjectHelper.Instance.CurrentStage.transform.FindChild("Stars").GetComponent<UISprite>().enabled=true;
 			}
 			GameData.Instance.data.ClearedStage[Instance.stageNumber] = point;
-			int[] zzz = GameData.Instance.data.ClearedStage.Skip(currentset * Instance.StagePerSets).Take(Instance.StagePerSets).ToArray();
-			var ct = zzz.Count(x => x >= 4);
+			int[] setScores = GameData.Instance.data.ClearedStage.Skip(currentset * Instance.StagePerSets).Take(Instance.StagePerSets).ToArray();
+			var ct = setScores.Count(x => x >= 4);
 
 			GameObjectHelper.Instance.CurrentStage.transform.FindChild("Tile").GetComponent<UISprite>().spriteName = "stage-tile-finish";
 			GameObjectHelper.Instance.CurrentStage.transform.FindChild("Sprite").GetComponent<UISprite>().enabled = false;
@@ -521,7 +520,7 @@ public class GameStageController : MonoBehaviour
 			// a repeat at or below the old score pays nothing.
 			if (point == 6)
 			{
-				if (aaa == 4)
+				if (bestScore == 4)
 				{
 					GainedBalance = Convert.ToDecimal(Mathf.Pow(10f, 2f));
 					GameObjectHelper.Instance.CurrentStage.transform.FindChild("Stars").GetComponent<UISprite>().spriteName = "icon-2star";
@@ -530,13 +529,13 @@ public class GameStageController : MonoBehaviour
 			}
 			else if (point == 7)
 			{
-				if (aaa == 4)
+				if (bestScore == 4)
 				{
 					GainedBalance = Convert.ToDecimal(2f * Mathf.Pow(10f, 2f));
 					GameObjectHelper.Instance.CurrentStage.transform.FindChild("Stars").GetComponent<UISprite>().spriteName = "icon-3star";
 					GameObjectHelper.Instance.CurrentStage.transform.FindChild("Stars").GetComponent<UISprite>().enabled=true;
 				}
-				else if (aaa == 6)
+				else if (bestScore == 6)
 				{
 					GainedBalance = Convert.ToDecimal(Mathf.Pow(10f, 2f));
 					GameObjectHelper.Instance.CurrentStage.transform.FindChild("Stars").GetComponent<UISprite>().spriteName = "icon-3star";

@@ -7,7 +7,7 @@ using System.Linq;
 /// Dropped on a piece, this reveals one color's whole path and spends one colorSolution item.
 /// </summary>
 public class ItemColorSolution : UIDragDropItem {
-	private UnityEngine.Vector3 pos;
+	private Vector3 pos;
 	public float speed;
 	private List<UISprite> chk;
 	private List<int> chksize;

@@ -22,7 +22,7 @@ public class PurchaseItem : MonoBehaviour
     /// <summary>
     /// Product ids in enum order; cast with (int)item, so both must be kept in step.
     /// </summary>
-    string[] _arr = new string[]{
+    string[] productIds = new string[]{
         "5000_points",
         "15000_points",
         "25000_points",
@@ -95,12 +95,12 @@ public class PurchaseItem : MonoBehaviour
             // The sale source is reported once, then reset to Auto.
             GameObjectHelper.Instance.SaleSource = AdLocation.Auto;
             GameObjectHelper.Instance.ShowSalePop(false);
-            GameBilling.purchase(_arr[(int)item]);
+            GameBilling.purchase(productIds[(int)item]);
         }
         else
         {
-            GA.API.Design.NewEvent("Store:Clicked:" + _arr[(int)item], 1f);
-            GameBilling.purchase(_arr[(int)item]);
+            GA.API.Design.NewEvent("Store:Clicked:" + productIds[(int)item], 1f);
+            GameBilling.purchase(productIds[(int)item]);
         }
 
         GameObjectHelper.Instance.UpdateItemText();

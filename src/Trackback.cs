@@ -245,7 +245,7 @@ public class Trackback : UIDragDropItem {
 			// 2.1 s, the next 2.075 s, and after four shrinks Factor stays at 0.
 			while (t < 1) {
 				// Animate in this block
-				float newA = Mathf.Lerp ((float)chksize[i], 0, t);
+				float newA = Mathf.Lerp (chksize[i], 0, t);
 				chk[i].width = Mathf.CeilToInt(newA);
 
 				yield return null;
@@ -275,6 +275,6 @@ public class Trackback : UIDragDropItem {
 	protected override void OnDragDropMove(Vector3 delta)
 	{
 		// Follows the touch point directly instead of adding delta.
-		mTrans.position = GameObjectHelper.Instance.cam.ScreenToWorldPoint((Vector3)UICamera.lastTouchPosition);
+		mTrans.position = GameObjectHelper.Instance.cam.ScreenToWorldPoint(UICamera.lastTouchPosition);
 	}
 }
