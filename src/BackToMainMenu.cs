@@ -22,7 +22,7 @@ public class BackToMainMenu : MonoBehaviour
             GameObjectHelper.Instance.ShowBackButton(false);
             GameObjectHelper.Instance.Container.SetActive(true);
             GameObjectHelper.Instance.sphere.SetActive(true);
-            Play.localPosition = new Vector3(0, 0, 0);
+            Play.localPosition = Vector3.zero;
             Play.GetComponent<UI2DSprite>().alpha = 1;
             Play.collider.enabled = true;
             Store.localPosition = new Vector3(0, -500, 0);

@@ -117,7 +117,7 @@ public class CreateStage : MonoBehaviour
                     a.GetComponent<GoToStage>().Grey2Pos = posg2;
                     alpha.Add(a.GetComponent<TweenAlpha>());
                     a.transform.parent = StageListContainer[i].FindChild("UIWrap/" + y.ToString() + "/Widget");
-                    a.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                    a.transform.localScale = Vector3.one;
                     // Matches the tween's start point so the tile does not jump before it moves.
                     a.transform.localPosition = new Vector3(tilePosition.x, tilePosition.y - templateDimension.y * 0.25f, tilePosition.z);
                 }

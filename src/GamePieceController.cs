@@ -292,8 +292,8 @@ public class GamePieceController : MonoBehaviour {
                             // is renamed "Deleted" only after all these edits, because the
                             // following line finds it by that name.
                             linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
-                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = Vector3.zero;
+                            linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = Vector3.zero;
                             linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
                             linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().color = string.Empty;
                             linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).name = "Deleted";
@@ -310,8 +310,8 @@ public class GamePieceController : MonoBehaviour {
                             // The last piece on the path owns the open checker, the one with no
                             // target, in this colour.
                             GameObject.Find(cache).GetComponent<GamePieceController>().checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<UISprite>().width = 0;
-                            GameObject.Find(cache).GetComponent<GamePieceController>().checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                            GameObject.Find(cache).GetComponent<GamePieceController>().checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                            GameObject.Find(cache).GetComponent<GamePieceController>().checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().size = Vector3.zero;
+                            GameObject.Find(cache).GetComponent<GamePieceController>().checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().center = Vector3.zero;
                             GameObject.Find(cache).GetComponent<GamePieceController>().checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().enabled = false;
                             GameObject.Find(cache).GetComponent<GamePieceController>().checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).name = "Deleted";
                             GameObject.Find(cache).GetComponent<GamePieceController>().checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).gameObject.layer = LayerMask.NameToLayer("Deleted");
@@ -350,7 +350,7 @@ public class GamePieceController : MonoBehaviour {
             {
                 GameObject ch = SelvilinPoolManager.Spawn(GameStageController.Instance.Checker, Vector3.zero, Quaternion.identity);
                 ch.transform.parent = GameObjectHelper.Instance.CheckerPanel;
-                ch.transform.localScale = new Vector3(1f, 1f, 1f);
+                ch.transform.localScale = Vector3.one;
                 ch.transform.position = transform.position;
                 ch.name = "checker" + (transform.name);
                 ch.GetComponent<CheckerStatus>().color = GameStageController.Instance.currentcolor;
@@ -399,8 +399,8 @@ public class GamePieceController : MonoBehaviour {
             if (GameObjectHelper.Instance.CurrentChecker != null)
             {
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = 0;
-                GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = Vector3.zero;
+                GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = Vector3.zero;
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().enabled = false;
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerController>().collide = false;
             }
@@ -425,7 +425,7 @@ public class GamePieceController : MonoBehaviour {
     {
         Outline2 = SelvilinPoolManager.Spawn(GameObjectHelper.Instance.OutlineTemplate2.gameObject, Vector3.zero, Quaternion.identity);
         Outline2.transform.parent = GameObjectHelper.Instance.PiecePanel;
-        Outline2.transform.localScale = new Vector3(1f, 1f, 1f);
+        Outline2.transform.localScale = Vector3.one;
         Outline2.transform.position = transform.position;
         if (targetcolor == "green")
         {
@@ -482,8 +482,8 @@ public class GamePieceController : MonoBehaviour {
                 {
                     List<Transform> linkedCheckers = cache.checker.Where(x => x.GetComponent<CheckerStatus>().to != null).ToList();
                     linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
-                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = Vector3.zero;
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = Vector3.zero;
                     linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
                     linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().color = string.Empty;
                     linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).name = "Deleted";
@@ -496,8 +496,8 @@ public class GamePieceController : MonoBehaviour {
                 }else
                 {
                     cache.checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<UISprite>().width = 0;
-                    cache.checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                    cache.checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                    cache.checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().size = Vector3.zero;
+                    cache.checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().center = Vector3.zero;
                     cache.checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).GetComponent<BoxCollider>().enabled = false;
                     cache.checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).name = "Deleted";
                     cache.checker.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to == null && x.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor).gameObject.layer = LayerMask.NameToLayer("Deleted");
@@ -519,8 +519,8 @@ public class GamePieceController : MonoBehaviour {
                 {
                     List<Transform> linkedCheckers = cache.checker.Where(x => x.GetComponent<CheckerStatus>().to != null).ToList();
                     linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<UISprite>().width = 0;
-                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().size = Vector3.zero;
+                    linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().center = Vector3.zero;
                     linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<BoxCollider>().enabled = false;
                     linkedCheckers.Find(x => x.GetComponent<CheckerStatus>().from.name == filtered[i] && x.GetComponent<CheckerStatus>().to.name == filtered[i + 1]).GetComponent<CheckerStatus>().to = null;
                 }
@@ -796,7 +796,7 @@ public class GamePieceController : MonoBehaviour {
                     {
                         GameObject ch = SelvilinPoolManager.Spawn(GameStageController.Instance.Checker, Vector3.zero, Quaternion.identity);
                         ch.transform.parent = GameObjectHelper.Instance.CheckerPanel;
-                        ch.transform.localScale = new Vector3(1f, 1f, 1f);
+                        ch.transform.localScale = Vector3.one;
                         ch.transform.position = transform.position;
                         ch.name = "checker" + (transform.name);
                         ch.GetComponent<CheckerStatus>().color = GameStageController.Instance.currentcolor;
@@ -865,15 +865,15 @@ public class GamePieceController : MonoBehaviour {
                     GameObjectHelper.Instance.CurrentPiece.GetComponent<GamePieceController>().currentcolor.Remove(GameStageController.Instance.currentcolor);
                     GameObjectHelper.Instance.CurrentPiece.GetComponent<GamePieceController>().current--;
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = 0;
-                    GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                    GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                    GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = Vector3.zero;
+                    GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = Vector3.zero;
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().enabled = false;
 
                     List<Transform> linkedCheckers = checker.Where(v => v.GetComponent<CheckerStatus>().to != null).ToList();
                     GameObjectHelper.Instance.CurrentChecker = linkedCheckers.FindLast(v => v.GetComponent<CheckerStatus>().to.name == curp && v.GetComponent<CheckerStatus>().color == GameStageController.Instance.currentcolor);
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = 0;
-                    GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
-                    GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 0f);
+                    GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = Vector3.zero;
+                    GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = Vector3.zero;
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().enabled = false;
                     GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerStatus>().to = null;
 
@@ -900,7 +900,7 @@ public class GamePieceController : MonoBehaviour {
                 {
                     Outline = SelvilinPoolManager.Spawn(GameObjectHelper.Instance.OutlineTemplate.gameObject, Vector3.zero, Quaternion.identity);
                     Outline.transform.parent = GameObjectHelper.Instance.PiecePanel;
-                    Outline.transform.localScale = new Vector3(1f, 1f, 1f);
+                    Outline.transform.localScale = Vector3.one;
                     Outline.transform.position = transform.position;
                     Outline.GetComponent<OutlineController>().activate(true);
                 }

@@ -212,7 +212,7 @@ public class GameStageController : MonoBehaviour
 				{
 					Piece = SelvilinPoolManager.Spawn(GameObjectHelper.Instance.PieceTemplate, Vector3.zero, Quaternion.identity);
 					Piece.name = count.ToString();
-					Piece.transform.localScale = new Vector3(1f,1f,1f);
+					Piece.transform.localScale = Vector3.one;
 					Piece.transform.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0);
 					
 					GamePieceController x = Piece.transform.GetComponent<GamePieceController>();
@@ -244,7 +244,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.identity);
 							Line.name = count.ToString() + "-" + (count+1);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
@@ -254,7 +254,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -90)));
 							Line.name = count.ToString() + "-" + (count+stageSize.x);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
@@ -263,7 +263,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -45)));
 							Line.name = count.ToString() + "-" + (count+stageSize.x+1);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							// Diagonal lines are stretched by the square root of two to reach the
 							// corner cell.
@@ -278,7 +278,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -90)));
 							Line.name = count.ToString() + "-" + (count+stageSize.x);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
@@ -289,7 +289,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -135)));
 							Line.name = count.ToString() + "-" + (count+stageSize.x-1);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							childparent.GetChild(0).GetComponent<UISprite>().width = (int)(dist * Mathf.Sqrt(2));
 						}
@@ -300,7 +300,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.identity);
 							Line.name = count.ToString() + "-" + (count+1);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
@@ -308,7 +308,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -90)));
 							Line.name = count.ToString() + "-" + (count+stageSize.x);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							childparent.GetChild(0).GetComponent<UISprite>().width = dist;
 						}
@@ -316,7 +316,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -135)));
 							Line.name = count.ToString() + "-" + (count+stageSize.x-1);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							childparent.GetChild(0).GetComponent<UISprite>().width = (int)(dist * Mathf.Sqrt(2));
 						}
@@ -325,7 +325,7 @@ public class GameStageController : MonoBehaviour
 							Line = SelvilinPoolManager.Spawn(DummyLine, Vector3.zero, Quaternion.Euler(new Vector3(0, 0, -45)));
 							Line.name = count.ToString() + "-" + (count+stageSize.x+1);
 							childparent = Line.transform;
-							childparent.localScale = new Vector3(1f,1f,1f);
+							childparent.localScale = Vector3.one;
 							childparent.localPosition = new Vector3(j * dist + offset.x, i * dist + offset.y, 0f);
 							childparent.GetChild(0).GetComponent<UISprite>().width = (int)(dist * Mathf.Sqrt(2));
 						}
@@ -369,7 +369,7 @@ public class GameStageController : MonoBehaviour
 							if (piecearray[j].Outline == null) {
 								GameObject outline = SelvilinPoolManager.Spawn (GameObjectHelper.Instance.OutlineTemplate.gameObject, Vector3.zero, Quaternion.identity);
 								outline.transform.parent = GameObjectHelper.Instance.PiecePanel;
-								outline.transform.localScale = new Vector3 (1, 1, 1);
+								outline.transform.localScale = Vector3.one;
 								outline.transform.position = piecearray [j].transform.position;
 								
 								piecearray [j].Outline = outline;

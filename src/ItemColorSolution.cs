@@ -163,7 +163,7 @@ public class ItemColorSolution : UIDragDropItem {
 							GameStageController.Instance.CachedGamePiece[num].currentcolor.Add(usedSolution);
 							newChecker = SelvilinPoolManager.Spawn(GameStageController.Instance.Checker,Vector3.zero,Quaternion.identity);
 							newChecker.transform.parent = GameObjectHelper.Instance.CheckerPanel;
-							newChecker.transform.localScale = new Vector3(1,1,1);
+							newChecker.transform.localScale = Vector3.one;
 							newChecker.transform.position = GameStageController.Instance.CachedGamePiece[num].transform.position;
 							newChecker.name = "checker" + GameStageController.Instance.CachedGamePiece[num].transform.name;
 							newChecker.GetComponent<CheckerStatus>().color = usedSolution;
@@ -173,9 +173,9 @@ public class ItemColorSolution : UIDragDropItem {
 							// this one.
 							if(last != null){
 								last.to = GameStageController.Instance.CachedGamePiece[num].transform;
-								int doublex = (int)((GameStageController.Instance.CachedGamePiece[num].transform.position.x - last.transform.position.x) *100);
-								int doubley = (int)((GameStageController.Instance.CachedGamePiece[num].transform.position.y - last.transform.position.y) *100);
-								float angle = Mathf.Atan2(doubley, doublex) * (180 / Mathf.PI);
+								int x = (int)((GameStageController.Instance.CachedGamePiece[num].transform.position.x - last.transform.position.x) *100);
+								int y = (int)((GameStageController.Instance.CachedGamePiece[num].transform.position.y - last.transform.position.y) *100);
+								float angle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
 								last.transform.rotation = Quaternion.Euler (0f, 0f, angle);
 								
 								// With dist 330, straight angles give 306 and diagonals give

@@ -118,7 +118,7 @@ public class PieceController : MonoBehaviour
             {
                 GameObject check = Instantiate(Resources.Load("Prefabs/Checker"), Vector3.zero, Quaternion.identity) as GameObject;
                 check.transform.parent = GameObjectHelper.Instance.CheckerPanel;
-                check.transform.localScale = new Vector3(1, 1, 1);
+                check.transform.localScale = Vector3.one;
                 check.transform.position = transform.position;
                 checker.Add(check.transform);
                 GameObjectHelper.Instance.CurrentChecker = check.transform;
@@ -148,8 +148,8 @@ public class PieceController : MonoBehaviour
                     // Each checker is collapsed to zero width and size instead of being destroyed,
                     // so it can be reused.
                     GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<UISprite>().width = 0;
-                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<BoxCollider>().size = new Vector3(0, 0, 0);
-                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<BoxCollider>().size = Vector3.zero;
+                    GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().checker[GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current - 1].GetComponent<BoxCollider>().center = Vector3.zero;
                     GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().current--;
                     GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().order++;
                     GameObject.Find(GameStageController.Instance.solution[i]).GetComponent<PieceController>().from = null;
@@ -173,8 +173,8 @@ public class PieceController : MonoBehaviour
         {
             // On release the loose checker under the finger is collapsed.
             GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = 0;
-            GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(0, 0, 0);
-            GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
+            GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = Vector3.zero;
+            GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = Vector3.zero;
             GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerController>().collide = false;
             // A path of one piece, or a release on the same piece with no new link, is undone
             // entirely.
@@ -288,7 +288,7 @@ public class PieceController : MonoBehaviour
                 {
                     GameObject check = Instantiate(Resources.Load("Prefabs/Checker"), Vector3.zero, Quaternion.identity) as GameObject;
                     check.transform.parent = GameObjectHelper.Instance.CheckerPanel;
-                    check.transform.localScale = new Vector3(1, 1, 1);
+                    check.transform.localScale = Vector3.one;
                     check.transform.position = transform.position;
                     GameObjectHelper.Instance.CurrentChecker = check.transform;
                     checker.Add(check.transform);
@@ -316,8 +316,8 @@ public class PieceController : MonoBehaviour
                 GameStageController.Instance.solution.RemoveAt(GameStageController.Instance.solution.Count - 1);
                 GameStageController.Instance.colorsolution.RemoveAt(GameStageController.Instance.colorsolution.Count - 1);
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<UISprite>().width = 0;
-                GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = new Vector3(0, 0, 0);
-                GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = new Vector3(0, 0, 0);
+                GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().size = Vector3.zero;
+                GameObjectHelper.Instance.CurrentChecker.GetComponent<BoxCollider>().center = Vector3.zero;
                 GameObjectHelper.Instance.CurrentChecker.GetComponent<CheckerController>().collide = false;
                 // The checker leaving the previous piece becomes the active one again.
                 GameObjectHelper.Instance.CurrentChecker =

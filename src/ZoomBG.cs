@@ -23,7 +23,7 @@ public class ZoomBG : MonoBehaviour {
     void OnDisable()
     {
         // Scale returns to 1 whenever the object is disabled.
-        myTransform.localScale = new Vector3(1f,1f,1f);
+        myTransform.localScale = Vector3.one;
         Debug.LogWarning("ZOOM FALSE");
     }
 }
