@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class RotateXYZ : MonoBehaviour {
 	public Vector3 startingPosition;
-	public Vector3 targetPosition = Vector2.zero;
+	public Vector3 targetPosition = Vector3.zero;
 	public Vector3 speed;
 	
 	float curanglex; // current angle
